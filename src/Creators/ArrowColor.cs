@@ -1,0 +1,9 @@
+namespace SeltaVel.Effects.Creators
+{
+	public enum ArrowColor
+	{
+		Red,
+		Green,
+		Blue
+	}
+}

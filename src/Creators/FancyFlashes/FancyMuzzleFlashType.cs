@@ -1,0 +1,11 @@
+namespace SeltaVel.Effects.Creators.FancyFlashes
+{
+	public enum FancyMuzzleFlashType
+	{
+		Unassigned,
+		Huge,
+		Large,
+		Medium,
+		Small
+	}
+}

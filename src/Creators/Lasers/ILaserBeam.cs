@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace SeltaVel.Effects.Creators.Lasers
+{
+	public interface ILaserBeam
+	{
+		void SetRange(float MaxLength);
+
+		void SetWidth(float width);
+
+		void ChangeColor(Color color);
+	}
+}

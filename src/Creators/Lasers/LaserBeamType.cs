@@ -1,0 +1,9 @@
+namespace SeltaVel.Effects.Creators.Lasers
+{
+	public enum LaserBeamType
+	{
+		LaserBeam,
+		LaserBeamThingHit,
+		LaserBeamSimpleNoAutoRender
+	}
+}

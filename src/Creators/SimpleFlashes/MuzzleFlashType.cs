@@ -1,0 +1,10 @@
+namespace SeltaVel.Effects.Creators.SimpleFlashes
+{
+	public enum MuzzleFlashType
+	{
+		Pistol,
+		Rifle,
+		Shotgun,
+		Heavy
+	}
+}

@@ -1,0 +1,6 @@
+public enum LevelOfDetail
+{
+	Low,
+	Standard,
+	High
+}

@@ -1,0 +1,15 @@
+namespace SeltaVel.Effects.MusicManagers
+{
+	public interface IMusicRequest
+	{
+		string RawTagString
+		{
+			get;
+		}
+
+		TagLikelihood[] Tags
+		{
+			get;
+		}
+	}
+}

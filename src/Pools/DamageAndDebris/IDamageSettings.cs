@@ -1,0 +1,17 @@
+using SeltaVel.Core.Units;
+
+namespace SeltaVel.Effects.Pools.DamageAndDebris
+{
+	public interface IDamageSettings
+	{
+		Mass Mass
+		{
+			get;
+		}
+
+		Volume Volume
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace SeltaVel.Effects.Pools.Placements
+{
+	public enum PlacementIndicatorColor
+	{
+		Green,
+		Red
+	}
+}

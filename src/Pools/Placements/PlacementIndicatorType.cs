@@ -1,0 +1,10 @@
+namespace SeltaVel.Effects.Pools.Placements
+{
+	public enum PlacementIndicatorType
+	{
+		placement,
+		receive,
+		give,
+		both
+	}
+}

@@ -1,0 +1,7 @@
+namespace SeltaVel.Effects.Regulation
+{
+	public interface ILimiter
+	{
+		bool CanI();
+	}
+}

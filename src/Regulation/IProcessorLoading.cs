@@ -1,0 +1,20 @@
+namespace SeltaVel.Effects.Regulation
+{
+	public interface IProcessorLoading
+	{
+		bool FullMode
+		{
+			get;
+		}
+
+		float AverageFrameRate
+		{
+			get;
+		}
+
+		float FrameRateNotPaused
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace SeltaVel.Core.Particles
+{
+	public interface IAdvancedJetEffects : IAdvancedSpecialEffects
+	{
+		void EnableLight(bool isToEnable);
+
+		void EnableFlame(bool isToEnable);
+	}
+}

@@ -1,0 +1,10 @@
+namespace SeltaVel.Core.Particles
+{
+	public interface IConstructEffects
+	{
+		float DistanceToCamera
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace SeltaVel.Effects.Smokers
+{
+	public interface IParent
+	{
+		Transform MyTransform
+		{
+			get;
+		}
+
+		bool Visible
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace SeltaVel.Effects.Smokers
+{
+	public interface ISmokerToManager : ISmoker
+	{
+		void Destroy();
+
+		float TimeSinceTouched
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace SeltaVel.Effects.Smokers
+{
+	public interface ISmokers
+	{
+		ISmoker GetSmoker(IParent C, Vector3 localPosition, Vector3 localForward);
+	}
+}

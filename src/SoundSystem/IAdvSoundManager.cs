@@ -1,0 +1,7 @@
+namespace SeltaVel.Effects.SoundSystem
+{
+	public interface IAdvSoundManager
+	{
+		void PlaySound(SoundRequest request);
+	}
+}

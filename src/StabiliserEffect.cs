@@ -1,5 +1,4 @@
 using UnityEngine;
-using SeltaVel.Core.Helpers;
 using SeltaVel.Effects.Regulation.Particles;
 
 /// <summary>

@@ -48,7 +48,7 @@ namespace SeltaVel.Effects.Cameras
         {
             // Input is ignored until more than 0.1 has passed on DisableForAFewFrames, so
             // resetting it briefly blocks looking.
-            if (Constants.Get.UserInput.MouseLookEnabled && DisableForAFewFrames.Since > 0.1f)
+            if (Core.Constants.Get.UserInput.MouseLookEnabled && DisableForAFewFrames.Since > 0.1f)
             {
                 // A paused game counts as full speed, and time scales above 1 are capped at 1.
                 var num = Time.timeScale == 0f ? 1f : Mathf.Min(Time.timeScale, 1f);

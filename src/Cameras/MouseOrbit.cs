@@ -4,7 +4,6 @@ using SeltaVel.Core;
 using SeltaVel.Core.Enumerations;
 using SeltaVel.Core.Help;
 using SeltaVel.Core.Returns;
-using SeltaVel.Core.Serialisation;
 using SeltaVel.Core.Widgets;
 using SeltaVel.PlayerProfiles;
 using UnityEngine;
@@ -78,7 +77,7 @@ namespace SeltaVel.Effects.Cameras
 
             CheckScrollWheel();
 
-            if (Constants.Get.UserInput.MouseLookEnabled || OperateRegardlessOfUiOptions)
+            if (Core.Constants.Get.UserInput.MouseLookEnabled || OperateRegardlessOfUiOptions)
             {
                 x += Input.GetAxis("Mouse X")*xSpeed*0.5f;
                 // Subtracted because a positive Euler x looks down.

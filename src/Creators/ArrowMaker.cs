@@ -1,4 +1,3 @@
-using SeltaVel.Effects.Arrow;
 using SeltaVel.Modding;
 using UnityEngine;
 

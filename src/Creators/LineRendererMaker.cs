@@ -1,4 +1,3 @@
-using SeltaVel.Effects.SideEffects;
 using UnityEngine;
 
 namespace SeltaVel.Effects.Creators

@@ -1,4 +1,3 @@
-using SeltaVel.Effects.SideEffects;
 using SeltaVel.Modding;
 using UnityEngine;
 

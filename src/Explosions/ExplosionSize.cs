@@ -5,6 +5,7 @@ namespace SeltaVel.Effects.Explosions
 	/// </summary>
 	public enum ExplosionSize
 	{
+		Unassigned = 0,
 		Small = 3,
 		Medium = 6,
 		Large = 9,

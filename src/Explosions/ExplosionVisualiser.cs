@@ -29,7 +29,7 @@ namespace SeltaVel.Effects.Explosions
 
 		public void MakeExplosion(float size, Vector3 gameWorldPosition, IAudioClip sound = null, bool pushToClient = true)
 		{
-			if (Constants.Get.IsUnitTesting)
+			if (Core.Constants.Get.IsUnitTesting)
 			{
 				return;
 			}

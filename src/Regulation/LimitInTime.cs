@@ -1,11 +1,13 @@
 using SeltaVel.Core.Logger;
 using SeltaVel.Core.Timing;
+using UnityEngine;
 
 namespace SeltaVel.Effects.Regulation
 {
 	/// <summary>
-	/// Fixed-window limiter. It allows up to maximumNumber calls per window, and a window opens on
-	/// the first call after the previous one expired.
+	/// Fixed-window limiter. It allows up to maximumNumber calls per window of at least 0.1 s, and a
+	/// window opens on the first call after the previous one expired. For example, (5, 0.5f) grants
+	/// five calls and then refuses until the window lapses.
 	/// </summary>
 	public class LimitInTime : ILimiter
 	{
@@ -21,7 +23,7 @@ namespace SeltaVel.Effects.Regulation
 
 		public LimitInTime(int maximumNumber, float seconds)
 		{
-			_timeSpan = seconds;
+			_timeSpan = Mathf.Max(seconds, 0.1f);
 			_allowable = maximumNumber;
 			// Starting far in the past makes the first call open a window. With 3 calls per 1 s:
 			// calls at 0, 0.2 and 0.4 pass, 0.6 fails, 1.1 passes.
@@ -44,6 +46,14 @@ namespace SeltaVel.Effects.Regulation
 			}
 
 			return false;
+		}
+
+		/// <summary>
+		/// Counts the current window as holding one call.
+		/// </summary>
+		public void Reset()
+		{
+			_counter = 1;
 		}
 	}
 }

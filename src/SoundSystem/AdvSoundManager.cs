@@ -8,7 +8,6 @@ using SeltaVel.Core.Timing;
 using SeltaVel.Effects.SoundSystem.Internal;
 using SeltaVel.PlayerProfiles;
 using SeltaVel.Profiling;
-using SeltaVel.Profiling.P_Events;
 using UnityEngine;
 
 namespace SeltaVel.Effects.SoundSystem
@@ -125,7 +124,7 @@ namespace SeltaVel.Effects.SoundSystem
 
             #region Main
 
-            Vector3 listenerPosition = Constants.Get.CamData.Position;
+            Vector3 listenerPosition = Core.Constants.Get.CamData.Position;
 
             requests.ForEach(t => t.EarIsHere(listenerPosition));
 

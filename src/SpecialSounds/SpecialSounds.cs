@@ -1,7 +1,6 @@
 namespace SeltaVel.Effects.SpecialSounds
 {
 	using SeltaVel.Core.CSharp;
-	using SeltaVel.Core.JFloatFix;
 
 	/// <summary>
 	/// Class representing the barrel sound

@@ -1,6 +1,4 @@
 using System;
-using UI.Core;
-using UI.ViewsModels.Templates.ViewModels;
 using SeltaVel.Core.Geometry;
 using SeltaVel.PlayerProfiles;
 using SeltaVel.Core.Constants;

@@ -1,5 +1,3 @@
-using SeltaVel.Core.Serialisation.Parameters.Prototypes;
-using SeltaVel.Core.Serialisation.Parameters.PrototypesAndSettings;
 using SeltaVel.Effects.Regulation.Trails;
 using SeltaVel.Constructs;
 using UnityEngine;

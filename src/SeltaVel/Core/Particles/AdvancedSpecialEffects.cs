@@ -1,12 +1,7 @@
-using SeltaVel.Core.Editor;
 using SeltaVel.Core.Logger;
-using SeltaVel.Core.Resources;
 using SeltaVel.Constructs;
 using UnityEngine;
 using SeltaVel.PlayerProfiles;
-using SeltaVel.Core.Serialisation.Parameters.Prototypes;
-using SeltaVel.Core.Serialisation.Parameters.PrototypesAndSettings;
-using SeltaVel.Core.Helpers;
 
 namespace SeltaVel.Core.Particles
 {

@@ -30,20 +30,15 @@ public static class Program
 
         new GameObject("Music").AddComponent<AdvMusicPlayer>();
 
-        var ambience = new GameObject("Ambient noises");
-        ambience.AddComponent<OceanNoise>();
-        ambience.AddComponent<WindNoise>();
-        ambience.AddComponent<SpaceNoise>();
-        ambience.AddComponent<UnderwaterNoise>();
-
-        foreach (Type special in new[]
+        foreach (Type sound in new[]
                  {
+                     typeof(OceanNoise), typeof(WindNoise), typeof(SpaceNoise), typeof(UnderwaterNoise),
                      typeof(ShieldSound), typeof(TurretSound), typeof(SteamSound), typeof(BarrelSound), typeof(CJESound),
                      typeof(CramSound), typeof(HelicopterSound), typeof(IonSound), typeof(JetSound), typeof(LaserSound),
                      typeof(MissileSound), typeof(PropSound)
                  })
         {
-            new GameObject(special.Name).AddComponent(special);
+            new GameObject(sound.Name).AddComponent(sound);
         }
 
         int framesPerSecond = (int)Math.Round(1f / FrameTime);

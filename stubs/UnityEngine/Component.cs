@@ -207,7 +207,6 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal float resumeAt;
         internal int resumeFrame;
-        internal Coroutine waitingFor;
         internal bool finished;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)

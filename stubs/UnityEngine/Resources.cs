@@ -360,7 +360,7 @@ namespace UnityEngine
                     {
                         bool builtIn = t.Assembly == typeof(Component).Assembly;
                         if (builtIn || (script && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly
-                                        && !f.IsNotSerialized && Serialisable(f.FieldType)))
+                                        && Serialisable(f.FieldType)))
                         {
                             list.Add(f);
                         }

@@ -42,7 +42,7 @@ namespace SeltaVel.Core.Timing
             GameEvents.UpdateEvent.Fire(step);
             if (Time.time >= _nextSecond)
             {
-                _nextSecond = Time.time + 1f;
+                _nextSecond += 1f;
                 GameEvents.Once_Second.Fire(new TimeStep(1f));
             }
         }

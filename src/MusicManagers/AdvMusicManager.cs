@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using SeltaVel.Core.Help;
 using SeltaVel.Core.Logger;
 using SeltaVel.Core.Widgets;
+using SeltaVel.Profiling;
 
 namespace SeltaVel.Effects.MusicManagers
 {
@@ -23,10 +24,13 @@ namespace SeltaVel.Effects.MusicManagers
 
         public SongChance<TSong> TriggerAgain(float nullChance)
         {
+            if (P.Active) MusicProfiler.Instance.Selection.Start();
             var requests = new SongSelector<TSong>(_tagsAndSongs, nullChance);
 
             OnSelectionOfMusic.CallMyEvent(requests);
-            return requests.Pick();
+            var songChance = requests.Pick();
+            if (P.Active) MusicProfiler.Instance.Selection.Finish();
+            return songChance;
         }
 
         public float WeightingForSpecialCalls()
@@ -40,11 +44,13 @@ namespace SeltaVel.Effects.MusicManagers
         {
             var num = WeightingForSpecialCalls();
 
+            if (P.Active) MusicProfiler.Instance.Selection.Start();
             var requests = new SongSelector<TSong>(_tagsAndSongs, 1f);
             requests.AddRequest(specialRequest, num);
 
             OnSelectionOfMusic.CallMyEvent(requests);
             var songChance = requests.Pick();
+            if (P.Active) MusicProfiler.Instance.Selection.Finish();
             // Returns null unless this request won. A null pick also gives null.
             if (songChance?.Request != specialRequest)
                 return null;
@@ -70,12 +76,14 @@ namespace SeltaVel.Effects.MusicManagers
                         $"Delayed special selection now running with {_specialRequests.Count} choices ({Rounding.R0(num*100f)}%)",
                         LogOptions.Local);
                 }
+                if (P.Active) MusicProfiler.Instance.Selection.Start();
                 var requests = new SongSelector<TSong>(_tagsAndSongs, 1f);
                 foreach (var request in _specialRequests)
                     requests.AddRequest(request, num);
 
                 OnSelectionOfMusic.CallMyEvent(requests);
                 var songChance = requests.Pick();
+                if (P.Active) MusicProfiler.Instance.Selection.Finish();
                 if (songChance != null)
                 {
                     // Picks from requests that listeners added are discarded.

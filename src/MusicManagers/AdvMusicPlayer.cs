@@ -129,7 +129,7 @@ namespace SeltaVel.Effects.MusicManagers
 				this._fadingSong.Stop();
 				this._fadingSong = null;
 			}
-			if (this._currentSong != null)
+			if (this._currentSong != null && this._currentSong != song)
 			{
 				this._fadingSong = this._currentSong;
 				this._fadingSong.FadeOut(this.AS2);

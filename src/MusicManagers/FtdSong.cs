@@ -126,7 +126,7 @@ namespace SeltaVel.Effects.MusicManagers
 		{
 			if (this._ourAudioSource != null && this._ourAudioSource.isPlaying)
 			{
-				this.VolumeInterp.FadeOut(this._ourAudioSource.volume, this._ourAudioSource.time);
+				this.VolumeInterp.FadeOut(this.VolumeInterp.GetVolume(this._ourAudioSource.time), this._ourAudioSource.time);
 				fadingSource.clip = this.GetClip();
 				fadingSource.Play();
 				fadingSource.time = this._ourAudioSource.time;

@@ -92,6 +92,8 @@ namespace SeltaVel.Profiling.ProfileTypes
     {
         private readonly Stopwatch _watch = new Stopwatch();
 
+        private double _totalSeconds;
+
         public BasicProfileInDefault(IProfileCollection collection, Grouping group, string name)
         {
             Name = name;
@@ -104,11 +106,14 @@ namespace SeltaVel.Profiling.ProfileTypes
 
         public int Items { get; private set; }
 
-        public double TotalSeconds => _watch.Elapsed.TotalSeconds;
+        public double TotalSeconds => _totalSeconds;
 
+        /// <summary>
+        /// Starts a section; a section started and never finished is dropped.
+        /// </summary>
         public void Start()
         {
-            _watch.Start();
+            _watch.Restart();
         }
 
         public void Finish()
@@ -123,6 +128,7 @@ namespace SeltaVel.Profiling.ProfileTypes
                 return;
             }
             _watch.Stop();
+            _totalSeconds += _watch.Elapsed.TotalSeconds;
             Calls++;
             if (items > 0)
             {

@@ -99,7 +99,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A box of the given size around the centre, in the object's local space.
+    /// A box of the given size around the centre, in the object's local space. A ray starting
+    /// inside the box does not hit it, as in Unity.
     /// </summary>
     public sealed class BoxCollider : Collider
     {
@@ -134,7 +135,7 @@ namespace UnityEngine
                 }
             }
             distance = tMin * maxDistance;
-            return true;
+            return tMin > 0f;
         }
     }
 

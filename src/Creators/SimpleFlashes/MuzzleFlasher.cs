@@ -59,6 +59,7 @@ namespace SeltaVel.Effects.Creators.SimpleFlashes
         public void DeactivateNaturally()
         {
             flashes[flashChoice]?.gameObject.SetActive(false);
+            isActive = false;
         }
 
         public void DeactivateAll()

@@ -62,8 +62,10 @@ namespace SeltaVel.Effects.Regulation
 
 		public void Starting()
 		{
-			// Resetting the timer here keeps time spent before start out of the first sample.
+			// Resetting the timer and the count here keeps time spent before start out of the first
+			// sample.
 			_lastTime = Time.realtimeSinceStartup;
+			_count = 0;
 
 			_frameRate = 40f;
 			AverageFrameRate = 40f;

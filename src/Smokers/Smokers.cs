@@ -111,7 +111,7 @@ namespace SeltaVel.Effects.Smokers
 			GO = R_Effects.Smoker.InstantiateACopy();
 			GO.transform.parent = Parent.MyTransform;
 			GO.transform.localPosition = localPosition;
-			GO.transform.forward = localForward;
+			GO.transform.localRotation = Quaternion.LookRotation(localForward);
 
 			FlameSystem = GO.transform.Find("Flame").GetComponent<ParticleSystem>();
 			SmokeSystem = GO.transform.Find("Flame/Smoke").GetComponent<ParticleSystem>();

@@ -102,7 +102,7 @@ namespace SeltaVel.Effects.Regulation.Trails
 						Enabled = true;
 						// An inactive object gets its full length back at once, since there is
 						// nothing visible to grow.
-						_trail.time = Time;
+						_trail.time = Time * _options.TrailLengthFactor;
 					}
 					else
 					{
@@ -177,14 +177,15 @@ namespace SeltaVel.Effects.Regulation.Trails
 					_growing = false;
 					yield break;
 				}
-				if (_trail.time == _time)
+				float length = _time * _options.TrailLengthFactor;
+				if (_trail.time == length)
 				{
 					_growing = false;
 					yield break;
 				}
 
-				// Grows 0.01 s per frame, so reaching a Time of 1.0 takes 100 frames.
-				_trail.time = Mathf.Min(_time, _trail.time + 0.01f);
+				// Grows 0.01 s per frame, so reaching a length of 1.0 takes 100 frames.
+				_trail.time = Mathf.Min(length, _trail.time + 0.01f);
 
 				yield return null;
 			}

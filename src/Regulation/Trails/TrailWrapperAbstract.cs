@@ -32,7 +32,7 @@ namespace SeltaVel.Effects.Regulation.Trails
 		private bool _colorChanged = false;
 		private Color _color = Color.white;
 		private Material _instancedMaterial;
-		private MPerformance _options;
+		protected MPerformance _options;
 
 		protected TrailWrapperAbstract(TrailRenderer tr)
 		{

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using SeltaVel.Core.ImageFinder;
 using SeltaVel.Core.Timing;
 using SeltaVel.Effects.MusicManagers;
@@ -91,9 +90,7 @@ namespace Effects.Tests
             Run(0.5f);
             if (held == KeyCode.None)
             {
-                // Nothing public fires the event: it is fired as the core would.
-                typeof(GameEvent).GetMethod("Fire", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(GameEvents.RetriggerMusic, new object[] { null });
+                GameEvents.RetriggerMusic.Fire(null);
             }
             else
             {

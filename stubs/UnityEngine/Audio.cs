@@ -6,24 +6,16 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        internal AudioClip(string name, int samples, int channels, int frequency)
+        internal AudioClip(string name, int samples, int frequency)
         {
             this.name = name;
-            this.samples = samples;
-            this.channels = channels;
-            this.frequency = frequency;
+            length = frequency > 0 ? (float)samples / frequency : 0f;
         }
 
-        public int samples { get; }
-
-        public int channels { get; }
-
-        public int frequency { get; }
-
-        public float length
-        {
-            get { return frequency > 0 ? (float)samples / frequency : 0f; }
-        }
+        /// <summary>
+        /// Seconds.
+        /// </summary>
+        public float length { get; }
     }
 
     public sealed class AudioSource : Behaviour

@@ -219,11 +219,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            Coroutines.RemoveAll(r => ReferenceEquals(r.owner, owner));
-        }
-
         /// <summary>
         /// Runs the coroutine to its next yield and records what it waits for.
         /// </summary>
@@ -284,11 +279,6 @@ namespace UnityEngine
                 return;
             }
             Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Due = Time.time + time, Repeat = repeatRate });
-        }
-
-        internal static void CancelInvokes(MonoBehaviour owner)
-        {
-            Invokes.RemoveAll(i => ReferenceEquals(i.Owner, owner));
         }
 
         private static void RunInvokes()

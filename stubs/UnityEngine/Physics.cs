@@ -143,8 +143,6 @@ namespace UnityEngine
     {
         public float distance { get; internal set; }
 
-        public Vector3 point { get; internal set; }
-
         public Collider collider { get; internal set; }
     }
 
@@ -169,7 +167,7 @@ namespace UnityEngine
                         && (!hit || distance < hitInfo.distance))
                     {
                         hit = true;
-                        hitInfo = new RaycastHit { distance = distance, point = origin + direction.normalized * distance, collider = c };
+                        hitInfo = new RaycastHit { distance = distance, collider = c };
                     }
                 }
             }

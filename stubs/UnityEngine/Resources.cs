@@ -107,7 +107,7 @@ namespace UnityEngine
                 i += 8 + size + (size & 1);
             }
             int samples = dataSize / Math.Max(1, channels * bits / 8);
-            return new AudioClip(name, samples, channels, frequency);
+            return new AudioClip(name, samples, frequency);
         }
 
         private static GameObject BuildPrefab(string name, JsonElement description)

@@ -72,7 +72,11 @@ namespace SeltaVel.Core.Timing
             }
         }
 
-        internal void Fire(ITimeStep step)
+        /// <summary>
+        /// Calls the handlers: the runner fires the frame events, the rest of the game the others
+        /// (such as RetriggerMusic).
+        /// </summary>
+        public void Fire(ITimeStep step)
         {
             Delegate[] handlers;
             lock (_handlers)

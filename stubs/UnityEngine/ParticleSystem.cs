@@ -25,7 +25,7 @@ namespace UnityEngine
 
         public bool isPlaying { get; private set; } = true;
 
-        public int particleCount { get; private set; }
+        internal int particleCount { get; private set; }
 
         public MainModule main => new MainModule(this);
 

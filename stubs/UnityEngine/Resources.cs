@@ -118,7 +118,8 @@ namespace UnityEngine
                 foreach (JsonElement entry in components.EnumerateArray())
                 {
                     string typeName = entry.ValueKind == JsonValueKind.String ? entry.GetString() : entry.GetProperty("type").GetString();
-                    Component component = go.GetComponent(FindComponentType(typeName)) is Transform t ? t : go.AddComponent(FindComponentType(typeName));
+                    Type type = FindComponentType(typeName);
+                    Component component = type == typeof(Transform) ? go.transform : go.AddComponent(type);
                     if (entry.ValueKind == JsonValueKind.Object)
                     {
                         foreach (JsonProperty member in entry.EnumerateObject())

@@ -103,6 +103,17 @@ namespace Effects.Tests
         }
 
         [Theory]
+        [InlineData(-20f)]
+        [InlineData(20f)]
+        public void MouseOrbitKeepsItsStartingPitchOnTheFirstFrame(float pitch)
+        {
+            var orbit = new GameObject("orbit").AddComponent<MouseOrbit>();
+            orbit.transform.rotation = Quaternion.Euler(pitch, 30f, 0f);
+            EngineHost.RunFrame(0.02f);
+            Near(Forward(pitch, 30f), orbit.transform.forward);
+        }
+
+        [Theory]
         [InlineData(1f, 1, 4f)]
         [InlineData(1f, 3, 1f)]
         [InlineData(-10f, 1, 50f)]

@@ -240,6 +240,20 @@ namespace Effects.Tests
             Assert.True(line.GetPosition(1) == new Vector3(0f, 0f, 100f));
         }
 
+        [Fact]
+        public void LaserBeam_LineRunsFromItsMountInWorldSpace()
+        {
+            var turret = new GameObject("turret").transform;
+            turret.position = new Vector3(0f, 1f, 0f);
+            turret.rotation = Quaternion.Euler(0f, 90f, 0f);
+            Box(0f, Layers.Default).transform.position = new Vector3(9f, 1f, 0f);
+            var beam = new LaserBeamMaker(turret).MakeBeam<LaserBeam>().GetComponent<LaserBeam>();
+            Run(0.02f);
+            Assert.True(beam.endPoint == new Vector3(7f, 1f, 0f));
+            Bounds bounds = beam.Bounds();
+            Assert.True(bounds.center == new Vector3(3.5f, 1f, 0f) && bounds.size == new Vector3(7f, 0f, 0f), bounds.ToString());
+        }
+
         [Theory]
         [InlineData(Layers.Default, 20f, 100f, 19f)]
         [InlineData(Layers.Nothing, 20f, 100f, 100f)]

@@ -43,8 +43,9 @@ namespace SeltaVel.Effects.Cameras
 
             var angles = transform.eulerAngles;
             x = angles.y;
-            // Starting from the current rotation keeps the first frame from jumping.
-            y = angles.x;
+            // Starting from the current rotation keeps the first frame from jumping. An Euler x above
+            // 180 is a negative pitch.
+            y = angles.x > 180 ? angles.x - 360 : angles.x;
 
             if (GetComponent<Rigidbody>())
             {

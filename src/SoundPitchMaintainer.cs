@@ -19,9 +19,9 @@ namespace SeltaVel.Effects
 		public float pitchFactor = 1.0f;
 
 		/// <summary>
-		/// Last time scale applied to the pitch.
+		/// Last time scale applied to the pitch; -1 until the first Update applies one.
 		/// </summary>
-		private float timeScale = 1f;
+		private float timeScale = -1f;
 
 		/// <summary>
 		/// Connect to our audio source.
@@ -38,8 +38,7 @@ namespace SeltaVel.Effects
 		public void Update()
 		{
 			float newTimeScale = Time.timeScale;
-			// The stored scale starts at 1, so if the time scale is 1 from the start, the pitch is
-			// never set here until the scale changes.
+			// The stored scale starts at -1, so the first Update sets the pitch.
 			if (AS && timeScale != newTimeScale)
 			{
 				// Example: a time scale of 0.5 with a factor of 2 gives a pitch of 1.
@@ -55,9 +54,9 @@ namespace SeltaVel.Effects
 		public void SetPitchFactor(float newPitchFactor)
 		{
 			pitchFactor = newPitchFactor;
-			// Sets the pitch without the time scale until the next scale change. It needs AS, so
-			// it must not be called before Start.
-			AS.pitch = newPitchFactor;
+			// Sets the pitch at the current time scale. It needs AS, so it must not be called
+			// before Start.
+			AS.pitch = Time.timeScale * newPitchFactor;
 		}
 	}
 }

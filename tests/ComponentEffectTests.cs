@@ -32,17 +32,23 @@ namespace Effects.Tests
         {
             var material = new Material(R_Effects.Red.Get());
             int queue = material.renderQueue;
-            var withRenderer = new GameObject("r");
-            withRenderer.AddComponent<MeshRenderer>().sharedMaterial = material;
-            withRenderer.AddComponent<ExplosionsShaderQueue>().AddQueue = 3;
-            var projector = new GameObject("p").AddComponent<Projector>();
-            projector.material = new Material(material);
-            projector.gameObject.AddComponent<ExplosionsShaderQueue>();
+            var projectorMaterial = new Material(material);
+            GameObject withRenderer = null;
+            // Two instances share each material, and raise it once.
+            for (int i = 0; i < 2; i++)
+            {
+                withRenderer = new GameObject("r");
+                withRenderer.AddComponent<MeshRenderer>().sharedMaterial = material;
+                withRenderer.AddComponent<ExplosionsShaderQueue>().AddQueue = 3;
+                var projector = new GameObject("p").AddComponent<Projector>();
+                projector.material = projectorMaterial;
+                projector.gameObject.AddComponent<ExplosionsShaderQueue>();
+            }
             Run(0.02f);
             Assert.Equal(queue + 3, material.renderQueue);
-            Assert.Equal(queue, projector.material.renderQueue);
+            Assert.Equal(queue, projectorMaterial.renderQueue);
             Run(0.12f);
-            Assert.Equal(queue + 1, projector.material.renderQueue);
+            Assert.Equal(queue + 1, projectorMaterial.renderQueue);
             withRenderer.SetActive(false);
             Assert.Equal(queue, material.renderQueue);
         }

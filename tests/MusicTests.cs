@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using SeltaVel.Core.ImageFinder;
 using SeltaVel.Core.Timing;
 using SeltaVel.Effects.MusicManagers;
@@ -75,9 +76,20 @@ namespace Effects.Tests
         [Theory]
         [InlineData("#Calm[2], war", "calm: 2|war: 1")]
         [InlineData("Big Battle[x]", "bigbattle: 1")]
+        [InlineData("calm[2.5]", "calm: 2,5")]
         public void TagLinesParse(string line, string tags)
         {
-            Assert.Equal(tags, string.Join("|", new MusicRequest(line).Tags));
+            // Weights are written with a dot whatever the language; this one prints 2.5 as 2,5.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(tags, string.Join("|", new MusicRequest(line).Tags));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Theory]

@@ -78,7 +78,7 @@ namespace Effects.Tests
         }
 
         /// <summary>
-        /// Two starts a fixed step, at most five banked, and six a half second.
+        /// Two starts a fixed step, at most five banked, and five a half second.
         /// </summary>
         [Fact]
         public void SmashesKeepTheirStepBudgetAndHalfSecondCount()
@@ -101,8 +101,8 @@ namespace Effects.Tests
                 }
                 started[round] = pool.PoolArray.Count(s => s.IsActive);
             }
-            Assert.Equal(new[] { 2, 6, 6, 5 }, started);
-            Assert.Equal(at, pool.PoolArray[0].transform.position);
+            Assert.Equal(new[] { 2, 5, 5, 5 }, started);
+            Assert.Equal(at, pool.PoolArray[9].transform.position);
         }
 
         [Fact]
@@ -121,8 +121,8 @@ namespace Effects.Tests
             Assert.True(splash.IsActive && splash.PS.isPlaying);
             Assert.Equal(at, splash.transform.position);
             Assert.InRange(splash.PS.main.startSize.constant, 0.525f, 0.75f);
-            Assert.Equal(1f, splash.PS2.main.startSize.constant);
-            Assert.Equal(1f, splash.PS3.main.startSize.constant);
+            Assert.Equal(1.5f, splash.PS2.main.startSize.constant);
+            Assert.Equal(1.5f, splash.PS3.main.startSize.constant);
             Assert.InRange(splash.PS4.main.startSize.constant, 0.975f, 1.875f);
         }
 

@@ -52,6 +52,12 @@ namespace Effects.Tests
                 Time.timeScale = 0.5f;
                 Run(1f);
                 Assert.Equal(pitch / 2, source.pitch, 3);
+                // A destroyed sound leaves the fixed step.
+                UnityEngine.Object.Destroy(source.gameObject);
+                Run(0.02f);
+                source.pitch = 0f;
+                Run(0.1f);
+                Assert.Equal(0f, source.pitch);
             }
             finally
             {

@@ -41,9 +41,7 @@ namespace SeltaVel.Effects.Loot
 			this._backBeam = this.GetLineRenderer("Back Beam");
 			this._pulses = this.GetParticleSystem("Pulses");
 			this._frontGlow = this.GetParticleSystem("Front Glow");
-			// Both glow lookups write _frontGlow; both systems are still added to the list and so
-			// still tinted.
-			this._frontGlow = this.GetParticleSystem("Back Glow");
+			this._backGlow = this.GetParticleSystem("Back Glow");
 			this._showTrail = this.GetParticleSystem("(Show) Trail");
 			this._sparksConfettiBeam = this.GetParticleSystem("Sparks Confetti Beam");
 			this._sparksConfettiNoise = this.GetParticleSystem("Sparks Confetti Noise");

@@ -1,3 +1,4 @@
+using System.Globalization;
 using SeltaVel.Core.Help;
 
 namespace SeltaVel.Effects.MusicManagers
@@ -25,7 +26,7 @@ namespace SeltaVel.Effects.MusicManagers
 					text2 = text2.Replace("#", "");
 					array[i].Tag = text2;
 					float likelihood;
-					if (float.TryParse(text, out likelihood))
+					if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out likelihood))
 					{
 						array[i].Likelihood = likelihood;
 					}

@@ -109,6 +109,7 @@ namespace SeltaVel.Effects.SoundSystem
 
             if (requests.Count == 0)
             {
+                if (P.Active) EffectsProfile.Instance.AdvSoundManagerUpdate.Finish();
                 return; //nothing to do
             }
 

@@ -18,7 +18,7 @@ namespace SeltaVel.Effects.SpecialSounds
             get { return _positionToAssign; }
         }
 
-        public float SmallestSquareDistanceToSource { get; private set; }
+        public float SmallestSquareDistanceToSource { get; private set; } = float.PositiveInfinity;
 
         public float PitchToAssign { get; private set; }
 

@@ -44,6 +44,11 @@ namespace SeltaVel.Effects.SpecialSounds
             GameEvents.PrePreFixedUpdateEvent.RegWithEvent(RunFixedUpdate);
         }
 
+        private void OnDestroy()
+        {
+            GameEvents.PrePreFixedUpdateEvent.UnregWithEvent(RunFixedUpdate);
+        }
+
         public void SetNewClip(AudioClip theClip)
         {
             OurAudioSource.enabled = true;

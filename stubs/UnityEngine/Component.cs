@@ -189,6 +189,11 @@ namespace UnityEngine
         {
             EngineHost.AddInvoke(this, methodName, time, repeatRate);
         }
+
+        public void CancelInvoke(string methodName)
+        {
+            EngineHost.CancelInvoke(this, methodName);
+        }
     }
 
     public sealed class Coroutine

@@ -281,6 +281,11 @@ namespace UnityEngine
             Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Due = Time.time + time, Repeat = repeatRate });
         }
 
+        internal static void CancelInvoke(MonoBehaviour owner, string methodName)
+        {
+            Invokes.RemoveAll(i => ReferenceEquals(i.Owner, owner) && i.Method.Name == methodName);
+        }
+
         private static void RunInvokes()
         {
             foreach (InvokeEntry entry in Invokes.ToArray())

@@ -10,6 +10,16 @@ namespace UnityEngine
         private static readonly Dictionary<string, int> Ids = new Dictionary<string, int>();
         private static readonly List<string> Names = new List<string>();
 
+        internal static readonly Shader Standard = new Shader();
+
+        /// <summary>
+        /// The queue the shader draws in (the geometry queue).
+        /// </summary>
+        public int renderQueue
+        {
+            get { return 2000; }
+        }
+
         public static int PropertyToID(string name)
         {
             lock (Ids)
@@ -35,7 +45,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        private const int ShaderQueue = 2000;
         private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         private int _renderQueue = -1;
@@ -57,8 +66,13 @@ namespace UnityEngine
         /// </summary>
         public int renderQueue
         {
-            get { return _renderQueue == -1 ? ShaderQueue : _renderQueue; }
+            get { return _renderQueue == -1 ? shader.renderQueue : _renderQueue; }
             set { _renderQueue = value; }
+        }
+
+        public Shader shader
+        {
+            get { return Shader.Standard; }
         }
 
         public Color GetColor(string propertyName)

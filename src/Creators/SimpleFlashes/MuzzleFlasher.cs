@@ -48,6 +48,7 @@ namespace SeltaVel.Effects.Creators.SimpleFlashes
                 nominalLengthScale*Random.Range(0.75f, 1.25f));
             flashes[flashChoice].gameObject.SetActive(true);
 
+            CancelInvoke("DeactivateNaturally");
             Invoke("DeactivateNaturally", flashTime/Time.timeScale);
         }
 
@@ -87,7 +88,7 @@ namespace SeltaVel.Effects.Creators.SimpleFlashes
         public void FireSeveral(int flashes)
         {
             // Coroutines cannot start on an inactive object, hence the check.
-            if (gameObject.activeSelf)
+            if (gameObject.activeInHierarchy)
                 StartCoroutine(IEFireSeveral(flashes));
         }
 

@@ -13,6 +13,8 @@ namespace SeltaVel.Effects.Pools.Distortions
 	{
 		private Material mat;
 
+		private int _activations;
+
 		public IPool Pool { get; set; }
 
 		public int IndexInPool { get; set; }
@@ -32,6 +34,7 @@ namespace SeltaVel.Effects.Pools.Distortions
 
 		public IEnumerator ActivateHere(Vector3 position, Quaternion rotation, float timeToExpand, float scaleToExpandTo)
 		{
+			int activation = ++_activations;
 			IsActive = true;
 			mat.SetFloat("_Opacity", 0.394f);
 			transform.position = position;
@@ -40,6 +43,9 @@ namespace SeltaVel.Effects.Pools.Distortions
 			float startTime = Time.time;
 			while (true)
 			{
+				// A reuse while expanding hands the sphere to the newer run.
+				if (activation != _activations)
+					yield break;
 				float timeSinceStart = Time.time - startTime;
 				// Example: timeToExpand 2, after 1 second the scale is half of scaleToExpandTo.
 				// Lerp clamps, so the scale never passes the target.

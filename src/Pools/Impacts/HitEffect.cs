@@ -16,6 +16,8 @@ namespace SeltaVel.Effects.Pools.Impacts
         public IPool Pool { get; set; }
 
         public int IndexInPool { get; set; }
+
+        private int _activations;
         
         public void Awake()
         {
@@ -25,17 +27,20 @@ namespace SeltaVel.Effects.Pools.Impacts
         }
         
         /// <summary>
-        /// Reuse while running starts a second coroutine; the first one's end still parks and hides
-        /// the effect.
+        /// Reuse while running starts a second coroutine; only the latest one parks and hides the
+        /// effect.
         /// </summary>
         public System.Collections.IEnumerator ActivateHere(Vector3 p, Quaternion r)
         {
+            int activation = ++_activations;
             IsActive = true;
             gameObject.SetActive(true);
             PS.Play();
             myTransform.position = p;
             myTransform.rotation = r;
             yield return new WaitForSeconds(0.5f);
+            if (activation != _activations)
+                yield break;
             
             myTransform.position = Pool.PoolLocation;
             PS.Stop();

@@ -18,6 +18,8 @@ namespace SeltaVel.Effects.Pools.Smashes
         public int IndexInPool { get; set; }
 
         public bool IsActive { get; private set; }
+
+        private int _activations;
         
         public void Awake()
         {
@@ -26,10 +28,11 @@ namespace SeltaVel.Effects.Pools.Smashes
         }
 
         /// <summary>
-        /// Not guarded against reuse; a second start runs its own 4 s timer alongside the first.
+        /// A second start runs its own 4 s timer; only the latest one stops and parks the effect.
         /// </summary>
         public System.Collections.IEnumerator ActivateHere( Vector3 p, Quaternion r )
         {
+            int activation = ++_activations;
             IsActive = true;
 
 
@@ -39,6 +42,8 @@ namespace SeltaVel.Effects.Pools.Smashes
             _myTransform.rotation = r;
 
             yield return new WaitForSeconds( 4.0f );
+            if (activation != _activations)
+                yield break;
             
             _particleSystem.Stop();
             

@@ -48,8 +48,8 @@ namespace SeltaVel.Effects.Pools.Smashes
             if (_smashLimit <= 0) return;
             _smashLimit--;
             
-            // Check is strictly greater, so up to six pass per half second.
-            if (_numberThisHalfSecond > _maxPerHalfSecond) return;
+            // Up to _maxPerHalfSecond pass per half second.
+            if (_numberThisHalfSecond >= _maxPerHalfSecond) return;
             _numberThisHalfSecond++;
                 
             SmashEffect s = PoolArray[Indexor.CycleIndex()];

@@ -67,10 +67,10 @@ namespace SeltaVel.Effects.Pools.Splashes
             // Size grows with particles, e.g. particles 10 gives 0.35 to 0.5.
             main.startSize = UnityEngine.Random.Range(0.35f, 0.5f) * particles / 10f;
             var main2 = PS2.main;
-            // Integer division: particles 15 gives 1, and below 10 gives 0.
-            main2.startSize = particles / 10;
+            // Particles 15 gives 1.5, and 5 gives 0.5.
+            main2.startSize = particles / 10f;
             var main3 = PS3.main;
-            main3.startSize = particles / 10;
+            main3.startSize = particles / 10f;
             var main4 = PS4.main;
             main4.startSize = UnityEngine.Random.Range(0.65f, 1.25f) * particles / 10f;
             PS4.transform.rotation = Quaternion.Euler(-90, 0, 0);

@@ -19,8 +19,7 @@ namespace SeltaVel.Effects.Regulation.Particles
 
             var emissionModule = ps.emission;
             _emissionRate = emissionModule.rateOverTime.constant;
-            // The getter reports the emission state read here; the setter writes only the module,
-            // so the getter can disagree with it afterwards.
+            // The getter reports the emission state read here or last set.
             _emissionEnabled = emissionModule.enabled;
         }
 
@@ -93,6 +92,7 @@ namespace SeltaVel.Effects.Regulation.Particles
             }
             set
             {
+                _emissionEnabled = value;
                 var emissionModule = _system.emission;
                 emissionModule.enabled = value;
             }

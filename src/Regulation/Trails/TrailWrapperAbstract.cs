@@ -22,7 +22,8 @@ namespace SeltaVel.Effects.Regulation.Trails
 		private readonly Material _matCache;
 
 		/// <summary>
-		/// Allows only one pending dispatch at a time. Do clears it after applying.
+		/// Allows only one pending dispatch at a time. Do clears it before applying, so a value set
+		/// while Do runs dispatches again.
 		/// </summary>
 		private bool _changeLogged = false;
 		private bool _enabled = true;
@@ -84,12 +85,15 @@ namespace SeltaVel.Effects.Regulation.Trails
 		[MainThread("Called only on main thread via dispatch")]
 		public void Do()
 		{
+			_changeLogged = false;
 			_trail.time = _time*_options.TrailLengthFactor;
 			_trail.startWidth = _startWidth;
 			_trail.endWidth = _endWidth;
 			if (_colorChanged)
-				_trail.material.SetColor("_TintColor", _color);
-			_changeLogged = false;
+			{
+				_instancedMaterial = _trail.material;
+				_instancedMaterial.SetColor("_TintColor", _color);
+			}
 			_trail.enabled = _enabled;
 		}
 

@@ -12,9 +12,9 @@ namespace SeltaVel.Effects.Creators.FancyFlashes.Internal
             rend = GetComponent<Renderer>();
             if (rend != null)
             {
-                // sharedMaterial is common to every renderer that uses it, so each instance adds
-                // AddQueue again.
-                rend.sharedMaterial.renderQueue += AddQueue;
+                // sharedMaterial is common to every renderer that uses it, so the queue is set from
+                // the shader's own and each instance sets the same value.
+                rend.sharedMaterial.renderQueue = rend.sharedMaterial.shader.renderQueue + AddQueue;
             }
             else
             {
@@ -25,7 +25,8 @@ namespace SeltaVel.Effects.Creators.FancyFlashes.Internal
 
         private void SetProjectorQueue()
         {
-            GetComponent<Projector>().material.renderQueue += AddQueue;
+            Material material = GetComponent<Projector>().material;
+            material.renderQueue = material.shader.renderQueue + AddQueue;
         }
 
         private void OnDisable()

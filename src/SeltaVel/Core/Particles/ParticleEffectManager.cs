@@ -304,8 +304,7 @@ namespace SeltaVel.Core.Particles
 				PSW.ForceStart();
 			}
 
-			// Always passes true, so the emission rate is reset whatever the caller's argument.
-			Restart(true);
+			Restart(forceEmissionRateReset);
 		}
 		/// <summary>
 		/// Restart the emission of particles.

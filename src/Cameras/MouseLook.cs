@@ -51,16 +51,16 @@ namespace SeltaVel.Effects.Cameras
             if (Core.Constants.Get.UserInput.MouseLookEnabled && DisableForAFewFrames.Since > 0.1f)
             {
                 // A paused game counts as full speed, and time scales above 1 are capped at 1.
-                var num = Time.timeScale == 0f ? 1f : Mathf.Min(Time.timeScale, 1f);
+                var timeScaleFactor = Time.timeScale == 0f ? 1f : Mathf.Min(Time.timeScale, 1f);
                 // The scale is mapped from 0..1 onto 0.5..1, so half time scale gives 0.75 of
                 // normal speed.
-                num = Interp.TwoPoints(0f, 1f, 0.5f, 1f, num);
+                timeScaleFactor = Interp.TwoPoints(0f, 1f, 0.5f, 1f, timeScaleFactor);
                 if (axes == enumRotationAxes.MouseXAndY)
                 {
                     // Yaw is read back from the transform each frame, but pitch is kept in
                     // rotationY because euler x reads back as 0..360.
-                    rotationX = transform.localEulerAngles.y + (Input.GetAxis("Mouse X") * sensitivityX * num);
-                    rotationY += Input.GetAxis("Mouse Y") * sensitivityY * num * (float) _options
+                    rotationX = transform.localEulerAngles.y + (Input.GetAxis("Mouse X") * sensitivityX * timeScaleFactor);
+                    rotationY += Input.GetAxis("Mouse Y") * sensitivityY * timeScaleFactor * (float) _options
                         .GetMouseInvertSign();
                     // ±89 keeps pitch off the straight up and down poles, where yaw would flip.
                     rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
@@ -68,11 +68,11 @@ namespace SeltaVel.Effects.Cameras
                 }
                 else if (axes == enumRotationAxes.MouseX)
                 {
-                    transform.Rotate(0f, Input.GetAxis("Mouse X") * sensitivityX * num, 0f);
+                    transform.Rotate(0f, Input.GetAxis("Mouse X") * sensitivityX * timeScaleFactor, 0f);
                 }
                 else
                 {
-                    rotationY += Input.GetAxis("Mouse Y") * sensitivityY * num * (float) _options
+                    rotationY += Input.GetAxis("Mouse Y") * sensitivityY * timeScaleFactor * (float) _options
                         .GetMouseInvertSign();
                     rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
                     transform.localEulerAngles = new Vector3(-rotationY, transform.localEulerAngles.y, 0f);

@@ -20,34 +20,34 @@ namespace SeltaVel.Effects.Creators
 			// Upper bound on flash variants per type, with other types keeping 4. The count made
 			// is min(NumberOfInstances, bound): with 10 requested, Shotgun gives 10 and Heavy
 			// gives 4.
-			int num = 4;
+			int maxInstances = 4;
 			switch (this.Type)
 			{
 				case MuzzleFlashType.Pistol:
 				{
-					num = 20;
+					maxInstances = 20;
 					break;
 				}
 				case MuzzleFlashType.Rifle:
 				{
-					num = 20;
+					maxInstances = 20;
 					break;
 				}
 				case MuzzleFlashType.Shotgun:
 				{
-					num = 10;
+					maxInstances = 10;
 					break;
 				}
 				case MuzzleFlashType.Heavy:
 				{
-					num = 4;
+					maxInstances = 4;
 					break;
 				}
 			}
 
 			// Children must exist before MuzzleFlasher is added, because its Awake collects them
 			// at that moment.
-			for (int i = 0; i < Mathf.Min(this.NumberOfInstances, num); i++)
+			for (int i = 0; i < Mathf.Min(this.NumberOfInstances, maxInstances); i++)
 			{
 				GameObject flash = R_SimpleFlash.GetFlash(this.Type.ToString(), i);
 				flash.transform.parent = gb.transform;

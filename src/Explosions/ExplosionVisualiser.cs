@@ -51,29 +51,29 @@ namespace SeltaVel.Effects.Explosions
             ExplosionSize explosionSize = Selector(size);
             // The scaler is the request divided by the chosen size's integer value. A zero value
             // gives infinity or NaN in float division, which the next check catches.
-            float num = size/(int) explosionSize;
-            if ((num == 0f) || float.IsInfinity(num) || float.IsNaN(num))
+            float scaler = size/(int) explosionSize;
+            if ((scaler == 0f) || float.IsInfinity(scaler) || float.IsNaN(scaler))
             {
                 AdvLogger.LogError(
-                    $"Explosion of size {size} requested turned into a scaler of {num} in {nameof(MakeExplosion)}. Not possible.", LogOptions.LogOnce);
+                    $"Explosion of size {size} requested turned into a scaler of {scaler} in {nameof(MakeExplosion)}. Not possible.", LogOptions.LogOnce);
                 return;
             }
 
             if (explosionSize == ExplosionSize.Huge)
             {
-                this.Spawn(R_MuzzleFlashExplosion.EXP_Huge, position, num);
+                this.Spawn(R_MuzzleFlashExplosion.EXP_Huge, position, scaler);
             }
             else if (explosionSize == ExplosionSize.Large)
             {
-                this.Spawn(R_MuzzleFlashExplosion.EXP_Large, position, num);
+                this.Spawn(R_MuzzleFlashExplosion.EXP_Large, position, scaler);
             }
             else if (explosionSize == ExplosionSize.Medium)
             {
-                this.Spawn(R_MuzzleFlashExplosion.EXP_Medium, position, num);
+                this.Spawn(R_MuzzleFlashExplosion.EXP_Medium, position, scaler);
             }
             else
             {
-                this.Spawn(R_MuzzleFlashExplosion.EXP_Small, position, num);
+                this.Spawn(R_MuzzleFlashExplosion.EXP_Small, position, scaler);
             }
 
             if (sound == null)
@@ -114,8 +114,8 @@ namespace SeltaVel.Effects.Explosions
 		private void Spawn(ComponentLoader<ParticleSystem>[] prefabs, Vector3 gameWorldPosition, float scaler)
 		{
 			// The int overload excludes the maximum, so every index in the array is reachable.
-			int num = Random.Range(0, prefabs.Length);
-			ComponentLoader<ParticleSystem> componentLoader = prefabs[num];
+			int index = Random.Range(0, prefabs.Length);
+			ComponentLoader<ParticleSystem> componentLoader = prefabs[index];
 			var particle = componentLoader.InstantiateACopy(gameWorldPosition, Quaternion.identity);
 			particle.transform.localScale = new Vector3(scaler, scaler, scaler);
 			// Destroyed after 5 seconds whatever the scale.

@@ -13,111 +13,111 @@ namespace SeltaVel.Effects.GunSounds
 		/// </summary>
 		public static void PlaySound(Vector3 gameWorldPosition, float gaugeMeters, SoundEventRegulator regulator)
 		{
-			float num = gaugeMeters * 1000f;
+			float gaugeMillimetres = gaugeMeters * 1000f;
 			string sound = "";
-			float num2 = 0f;
-			if (num < 40f)
+			float inches = 0f;
+			if (gaugeMillimetres < 40f)
 			{
 				sound = "#0in";
 			}
-			else if (num < 50f)
+			else if (gaugeMillimetres < 50f)
 			{
-				num2 = 1f;
+				inches = 1f;
 				sound = "#1in";
 			}
-			else if (num < 76f)
+			else if (gaugeMillimetres < 76f)
 			{
-				num2 = 2f;
+				inches = 2f;
 				sound = "#2in";
 			}
-			else if (num < 100f)
+			else if (gaugeMillimetres < 100f)
 			{
-				num2 = 3f;
+				inches = 3f;
 				sound = "#3in";
 			}
-			else if (num < 127f)
+			else if (gaugeMillimetres < 127f)
 			{
-				num2 = 4f;
+				inches = 4f;
 				sound = "#4in";
 			}
-			else if (num < 155f)
+			else if (gaugeMillimetres < 155f)
 			{
-				num2 = 5f;
+				inches = 5f;
 				sound = "#5in";
 			}
-			else if (num < 175f)
+			else if (gaugeMillimetres < 175f)
 			{
-				num2 = 6f;
+				inches = 6f;
 				sound = "#6in";
 			}
-			else if (num < 200f)
+			else if (gaugeMillimetres < 200f)
 			{
-				num2 = 7f;
+				inches = 7f;
 				sound = "#7in";
 			}
-			else if (num < 225f)
+			else if (gaugeMillimetres < 225f)
 			{
-				num2 = 8f;
+				inches = 8f;
 				sound = "#8in";
 			}
-			else if (num < 250f)
+			else if (gaugeMillimetres < 250f)
 			{
-				num2 = 9f;
+				inches = 9f;
 				sound = "#9in";
 			}
-			else if (num < 279f)
+			else if (gaugeMillimetres < 279f)
 			{
-				num2 = 10f;
+				inches = 10f;
 				sound = "#10in";
 			}
-			else if (num < 305f)
+			else if (gaugeMillimetres < 305f)
 			{
-				num2 = 11f;
+				inches = 11f;
 				sound = "#11in";
 			}
-			else if (num < 330f)
+			else if (gaugeMillimetres < 330f)
 			{
-				num2 = 12f;
+				inches = 12f;
 				sound = "#12in";
 			}
-			else if (num < 356f)
+			else if (gaugeMillimetres < 356f)
 			{
-				num2 = 13f;
+				inches = 13f;
 				sound = "#13in";
 			}
-			else if (num < 380f)
+			else if (gaugeMillimetres < 380f)
 			{
-				num2 = 14f;
+				inches = 14f;
 				sound = "#14in";
 			}
-			else if (num < 406f)
+			else if (gaugeMillimetres < 406f)
 			{
-				num2 = 15f;
+				inches = 15f;
 				sound = "#15in";
 			}
-			else if (num < 430f)
+			else if (gaugeMillimetres < 430f)
 			{
-				num2 = 16f;
+				inches = 16f;
 				sound = "#16in";
 			}
-			else if (num < 456f)
+			else if (gaugeMillimetres < 456f)
 			{
-				num2 = 17f;
+				inches = 17f;
 				sound = "#17in";
 			}
-			else if (num < 480f)
+			else if (gaugeMillimetres < 480f)
 			{
-				num2 = 18f;
+				inches = 18f;
 				sound = "#18in";
 			}
-			else if (num < 500f)
+			else if (gaugeMillimetres < 500f)
 			{
-				num2 = 19f;
+				inches = 19f;
 				sound = "#19in";
 			}
 			else
 			{
-				num2 = 20f;
+				inches = 20f;
 				sound = "#20in";
 			}
 			SoundRequest request = new SoundFinder().GetRequest(gameWorldPosition, sound);
@@ -125,7 +125,7 @@ namespace SeltaVel.Effects.GunSounds
 			{
 				// Random ±10% pitch so repeated shots do not sound identical.
 				request.Pitch *= Random.Range(0.9f, 1.1f);
-				request.MinDistance = 5f + num2 * 2f;
+				request.MinDistance = 5f + inches * 2f;
 				request.Regulator = regulator;
 				Pooler.GetPool<AdvSoundManager>().PlaySound(request);
 			}

@@ -42,11 +42,11 @@ namespace SeltaVel.Effects.MusicManagers
 
         public SongChance<TSong> TriggerSpecial(IMusicRequest specialRequest)
         {
-            var num = WeightingForSpecialCalls();
+            var weight = WeightingForSpecialCalls();
 
             if (P.Active) MusicProfiler.Instance.Selection.Start();
             var requests = new SongSelector<TSong>(_tagsAndSongs, 1f);
-            requests.AddRequest(specialRequest, num);
+            requests.AddRequest(specialRequest, weight);
 
             OnSelectionOfMusic.CallMyEvent(requests);
             var songChance = requests.Pick();
@@ -69,17 +69,17 @@ namespace SeltaVel.Effects.MusicManagers
         {
             if (_specialRequests.Count > 0 && _activateTime.Since > 2.0)
             {
-                var num = WeightingForSpecialCalls();
+                var weight = WeightingForSpecialCalls();
                 if (AdvMusicPlayer._debug)
                 {
                     AdvLogger.LogInfo(
-                        $"Delayed special selection now running with {_specialRequests.Count} choices ({Rounding.R0(num*100f)}%)",
+                        $"Delayed special selection now running with {_specialRequests.Count} choices ({Rounding.R0(weight*100f)}%)",
                         LogOptions.Local);
                 }
                 if (P.Active) MusicProfiler.Instance.Selection.Start();
                 var requests = new SongSelector<TSong>(_tagsAndSongs, 1f);
                 foreach (var request in _specialRequests)
-                    requests.AddRequest(request, num);
+                    requests.AddRequest(request, weight);
 
                 OnSelectionOfMusic.CallMyEvent(requests);
                 var songChance = requests.Pick();

@@ -221,14 +221,14 @@ namespace SeltaVel.Effects.MusicManagers
 		public void Update()
 		{
 			// Songs are updated even when music is stopped so a fading song can finish its fade.
-			float num = this._audioOptions.MusicVolume;
+			float musicVolume = this._audioOptions.MusicVolume;
 			if (this._currentSong != null)
 			{
-				this._currentSong.Update(num);
+				this._currentSong.Update(musicVolume);
 			}
 			if (this._fadingSong != null)
 			{
-				this._fadingSong.Update(num);
+				this._fadingSong.Update(musicVolume);
 			}
 			if (!this.MusicStopped)
 			{

@@ -11,40 +11,40 @@ namespace SeltaVel.Effects.MusicManagers
 		/// </summary>
 		public static TagLikelihood[] TagConverter(string tagLine)
 		{
-			string[] strings = tagLine.Replace(" ", "").Split(new char[]
+			string[] entries = tagLine.Replace(" ", "").Split(new char[]
 			{
 				','
 			});
-			TagLikelihood[] array = new TagLikelihood[strings.Length];
-			string text = null;
-			for (int i = 0; i < strings.Length; i++)
+			TagLikelihood[] tags = new TagLikelihood[entries.Length];
+			string weight = null;
+			for (int i = 0; i < entries.Length; i++)
 			{
-				if (strings[i].ContentsOfSquareBrackets(ref text))
+				if (entries[i].ContentsOfSquareBrackets(ref weight))
 				{
-					string text2 = strings[i];
-					text2 = text2.Replace("[" + text + "]", "").ToLowerInvariant();
-					text2 = text2.Replace("#", "");
-					array[i].Tag = text2;
+					string tag = entries[i];
+					tag = tag.Replace("[" + weight + "]", "").ToLowerInvariant();
+					tag = tag.Replace("#", "");
+					tags[i].Tag = tag;
 					float likelihood;
-					if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out likelihood))
+					if (float.TryParse(weight, NumberStyles.Float, CultureInfo.InvariantCulture, out likelihood))
 					{
-						array[i].Likelihood = likelihood;
+						tags[i].Likelihood = likelihood;
 					}
 					else
 					{
-						array[i].Likelihood = 1f;
+						tags[i].Likelihood = 1f;
 					}
 				}
 				else
 				{
-					string text3 = strings[i];
-					text3 = text3.ToLowerInvariant();
-					text3 = text3.Replace("#", "");
-					array[i].Tag = text3;
-					array[i].Likelihood = 1f;
+					string tag = entries[i];
+					tag = tag.ToLowerInvariant();
+					tag = tag.Replace("#", "");
+					tags[i].Tag = tag;
+					tags[i].Likelihood = 1f;
 				}
 			}
-			return array;
+			return tags;
 		}
 	}
 }

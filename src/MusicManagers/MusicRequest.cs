@@ -47,11 +47,11 @@ namespace SeltaVel.Effects.MusicManagers
 		/// <summary>
 		/// Scales every tag weight in place, so calling it twice compounds.
 		/// </summary>
-		public void Multiply(float i)
+		public void Multiply(float factor)
 		{
-			for (int j = 0; j < this.Tags.Length; j++)
+			for (int i = 0; i < this.Tags.Length; i++)
 			{
-				this.Tags[j].Likelihood = this.Tags[j].Likelihood * i;
+				this.Tags[i].Likelihood = this.Tags[i].Likelihood * factor;
 			}
 		}
 	}

@@ -41,10 +41,10 @@ namespace SeltaVel.Effects.MusicManagers
 					{
 						// A tag's weight is shared among its songs: weight 2 over 4 songs gives
 						// each 0.5 times the request weight.
-						float num = list.Count;
-						foreach (TSong arg in list)
+						float songCount = list.Count;
+						foreach (TSong song in list)
 						{
-							this.Widget.Add(new SongChance<TSong>(arg, eachTagAndWeighting.Likelihood / num * weight, request));
+							this.Widget.Add(new SongChance<TSong>(song, eachTagAndWeighting.Likelihood / songCount * weight, request));
 						}
 					}
 				}

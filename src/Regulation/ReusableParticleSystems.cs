@@ -25,13 +25,13 @@ namespace SeltaVel.Effects.Regulation
 		private ReusableParticleSystems()
 		{
 			Add(new ParticleSystemWrapper(R_Effects.SteamVenting.InstantiateACopy().GetComponent<ParticleSystem>(), false), "vented steam");
-			ParticleSystem part = R_Effects.FuelEngineSmoke.InstantiateACopy().GetComponent<ParticleSystem>();
-			ParticleSystem.MainModule main = part.main;
+			ParticleSystem smoke = R_Effects.FuelEngineSmoke.InstantiateACopy().GetComponent<ParticleSystem>();
+			ParticleSystem.MainModule main = smoke.main;
 			// World space leaves emitted smoke behind a moving emitter. Negative gravity makes it
 			// rise slowly.
 			main.simulationSpace = ParticleSystemSimulationSpace.World;
 			main.gravityModifier = -0.1f;
-			Add(new ParticleSystemWrapper(part, false), "fuel engine");
+			Add(new ParticleSystemWrapper(smoke, false), "fuel engine");
 		}
 
 
@@ -46,8 +46,8 @@ namespace SeltaVel.Effects.Regulation
 		public ParticleSystemWrapper Get(string key)
 		{
 			// An unknown key returns null.
-			_systems.TryGetValue(key, out ParticleSystemWrapper b);
-			return b;
+			_systems.TryGetValue(key, out ParticleSystemWrapper system);
+			return system;
 		}
 	}
 }

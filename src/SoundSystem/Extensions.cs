@@ -9,11 +9,11 @@ namespace SeltaVel.Effects.SoundSystem
         /// <summary>
         /// Returns null if the tag is not found or yields no sound.
         /// </summary>
-        public static SoundRequest GetRequest(this SoundFinder obj, Vector3 gameWorldPosition, string tag)
+        public static SoundRequest GetRequest(this SoundFinder finder, Vector3 gameWorldPosition, string tag)
         {
-            if (SoundFinder.FindTag(tag, false, out var x))
+            if (SoundFinder.FindTag(tag, false, out var sounds))
             {
-                ISound sound = x.RandomItem();
+                ISound sound = sounds.RandomItem();
 
                 if (sound != null)
                 {

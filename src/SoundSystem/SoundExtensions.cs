@@ -5,24 +5,24 @@ namespace SeltaVel.Effects.SoundSystem
 {
     public static class SoundExtensions
     {
-		public static SoundRequest CreateSoundRequest(this SoundClipReferencecCollection obj, int index, Vector3 p)
+		public static SoundRequest CreateSoundRequest(this SoundClipReferencecCollection collection, int index, Vector3 p)
 		{
 			// Returns null for an out-of-range index or an unresolved clip.
-			if (obj.SoundCount > index && index >= 0)
+			if (collection.SoundCount > index && index >= 0)
 			{
-                var soundClipSet = obj.Sounds[index];
+                var soundClipSet = collection.Sounds[index];
 				
-				bool flag = false;
-				var type = Configured.i.AudioClips.Find(soundClipSet.SoundReference.Reference, ref flag);
+				bool found = false;
+				var clip = Configured.i.AudioClips.Find(soundClipSet.SoundReference.Reference, ref found);
 				// Falls back to a random clip from a collection of the same name when no single
 				// clip matches.
-				if (!flag)
+				if (!found)
 				{
-					type = Configured.i.AudioCollections.GetRandomClipByCollectionName(soundClipSet.SoundReference.Reference.Name);
+					clip = Configured.i.AudioCollections.GetRandomClipByCollectionName(soundClipSet.SoundReference.Reference.Name);
 				}
-				if (type != null)
+				if (clip != null)
 				{
-					return new SoundRequest(type, p)
+					return new SoundRequest(clip, p)
 					{
 						Volume = soundClipSet.Volume,
 						MinDistance = soundClipSet.MinDistance,

@@ -149,10 +149,10 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 				// Blocks already reassigned to other debris are skipped.
 				if (damage.Debris == this)
 				{
-					float num = (float)damage.Mass.Kg;
-					_inertiaTensor.x += num * (Mathf.Pow(damage.MyTransform.localPosition.y - _com.y, 2f) + Mathf.Pow(damage.MyTransform.localPosition.z - _com.z, 2f));
-					_inertiaTensor.y += num * (Mathf.Pow(damage.MyTransform.localPosition.x - _com.x, 2f) + Mathf.Pow(damage.MyTransform.localPosition.z - _com.z, 2f));
-					_inertiaTensor.z += num * (Mathf.Pow(damage.MyTransform.localPosition.x - _com.x, 2f) + Mathf.Pow(damage.MyTransform.localPosition.y - _com.y, 2f));
+					float mass = (float)damage.Mass.Kg;
+					_inertiaTensor.x += mass * (Mathf.Pow(damage.MyTransform.localPosition.y - _com.y, 2f) + Mathf.Pow(damage.MyTransform.localPosition.z - _com.z, 2f));
+					_inertiaTensor.y += mass * (Mathf.Pow(damage.MyTransform.localPosition.x - _com.x, 2f) + Mathf.Pow(damage.MyTransform.localPosition.z - _com.z, 2f));
+					_inertiaTensor.z += mass * (Mathf.Pow(damage.MyTransform.localPosition.x - _com.x, 2f) + Mathf.Pow(damage.MyTransform.localPosition.y - _com.y, 2f));
 				}
 			}
 			_inertiaTensor.x = Mathf.Max(_inertiaTensor.x, 1f);
@@ -188,10 +188,10 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 
 		public void BuoyancySlow()
 		{
-			Vector3 vector = Vector3.zero;
+			Vector3 weightedPosition = Vector3.zero;
 			WaveSettings localWaveSettings = _settings.LocalWaveSettings;
 			float waterHeightAtFramePoint = UniMath.MainFrame.GetWaterHeightAtFramePoint(localWaveSettings, (PosRot)MyTransform.position, QueryType.Graphical);
-			Volume volume = Volume.Zero;
+			Volume submergedVolume = Volume.Zero;
 			foreach (IDamage damage in _damageList)
 			{
 				if (damage.Debris != this)
@@ -202,24 +202,24 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 				Vector3 position = damage.MyTransform.position;
 				// Each block counts as fully submerged once it is 0.5 below the surface. It gets
 				// partial volume up to 0.5 above, and none higher.
-				float num = waterHeightAtFramePoint - position.y + 0.5f;
-				if (num >= 0f)
+				float submersion = waterHeightAtFramePoint - position.y + 0.5f;
+				if (submersion >= 0f)
 				{
-					Volume volume2 = damage.Volume * (double)Mathf.Min(num, 1f);
-					volume += volume2;
+					Volume blockVolume = damage.Volume * (double)Mathf.Min(submersion, 1f);
+					submergedVolume += blockVolume;
 					// Position weighted by submerged volume, so the lift acts at the buoyancy
 					// centre.
-					vector += position * (float)volume2.M3;
+					weightedPosition += position * (float)blockVolume.M3;
 				}
 			}
-			Force force = volume * _settings.BuoyancyPerVolume;
+			Force force = submergedVolume * _settings.BuoyancyPerVolume;
 			if (force.IsPositive)
 			{
-				MyRigidbody.AddForceAtPosition(Vector3.up * (float)force.UnitySimulationForce, vector / (float)volume.M3);
+				MyRigidbody.AddForceAtPosition(Vector3.up * (float)force.UnitySimulationForce, weightedPosition / (float)submergedVolume.M3);
 			}
-			Volume volume3 = new Volume(_damageList.Sum((IDamage t) => t.Volume.M3));
+			Volume totalVolume = new Volume(_damageList.Sum((IDamage t) => t.Volume.M3));
 			// The submerged fraction is smoothed over frames and used by SetDrag.
-			_fracUnderwater = Mathf.Lerp(_fracUnderwater, (float)(volume / volume3), 0.2f);
+			_fracUnderwater = Mathf.Lerp(_fracUnderwater, (float)(submergedVolume / totalVolume), 0.2f);
 		}
 
 		public void CalcMyWeight()
@@ -255,17 +255,17 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 
 		public void SetDrag()
 		{
-			float magnitude = MyRigidbody.angularVelocity.magnitude;
-			float magnitude2 = MyRigidbody.velocity.magnitude;
+			float angularSpeed = MyRigidbody.angularVelocity.magnitude;
+			float speed = MyRigidbody.velocity.magnitude;
 			// Base drag mixes a wet part (0.1 per block) and a dry part (0.02 per block), each
 			// clamped to 1..20 blocks. Example: 10 blocks half under gives 0.5+0.1=0.6.
-			float num = Mathf.Clamp((float)_childrenCount * _fracUnderwater, 1f, 20f) * 0.1f + Mathf.Clamp((float)_childrenCount * (1f - _fracUnderwater), 1f, 20f) * 0.02f;
+			float baseDrag = Mathf.Clamp((float)_childrenCount * _fracUnderwater, 1f, 20f) * 0.1f + Mathf.Clamp((float)_childrenCount * (1f - _fracUnderwater), 1f, 20f) * 0.02f;
 			// Quadratic speed drag takes over above the base. The result is eased 10% per step to
 			// avoid jumps.
-			float num2 = Mathf.Max(num, (float)_totalMass.Kg * PhysicsConstants.DebrisDragPerKilo * Mathf.Pow(magnitude2, 2f));
-			MyRigidbody.drag = Mathf.Lerp(MyRigidbody.drag, num2, 0.1f);
-			float num3 = Mathf.Max(num * 2f, (float)_totalMass.Kg * PhysicsConstants.DebrisAngularDragPerKilo * Mathf.Pow(magnitude, 2f));
-			MyRigidbody.angularDrag = Mathf.Lerp(MyRigidbody.angularDrag, num3, 0.1f);
+			float drag = Mathf.Max(baseDrag, (float)_totalMass.Kg * PhysicsConstants.DebrisDragPerKilo * Mathf.Pow(speed, 2f));
+			MyRigidbody.drag = Mathf.Lerp(MyRigidbody.drag, drag, 0.1f);
+			float angularDrag = Mathf.Max(baseDrag * 2f, (float)_totalMass.Kg * PhysicsConstants.DebrisAngularDragPerKilo * Mathf.Pow(angularSpeed, 2f));
+			MyRigidbody.angularDrag = Mathf.Lerp(MyRigidbody.angularDrag, angularDrag, 0.1f);
 		}
 	}
 }

@@ -89,22 +89,22 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 			WaveSettings localWaveSettings = _settings.LocalWaveSettings;
 			float waterHeightAtFramePoint = UniMath.MainFrame.GetWaterHeightAtFramePoint(localWaveSettings, (PosRot)_myTransform.position, QueryType.Graphical);
 			Vector3 position = _myTransform.position;
-			float num = waterHeightAtFramePoint - position.y + 0.5f;
+			float submersion = waterHeightAtFramePoint - position.y + 0.5f;
 			// Clamped submerged fraction 0..1: fully under at 0.5 below the surface, dry above
 			// 0.5.
-			num = Mathf.Clamp01(num);
-			if (num >= 0f)
+			submersion = Mathf.Clamp01(submersion);
+			if (submersion >= 0f)
 			{
-				MyRigidbody.AddForce(Vector3.up * num * (float)(_settings.Volume * _settings.BuoyancyPerVolume).UnitySimulationForce);
+				MyRigidbody.AddForce(Vector3.up * submersion * (float)(_settings.Volume * _settings.BuoyancyPerVolume).UnitySimulationForce);
 			}
-			float magnitude = MyRigidbody.angularVelocity.magnitude;
-			float magnitude2 = MyRigidbody.velocity.magnitude;
+			float angularSpeed = MyRigidbody.angularVelocity.magnitude;
+			float speed = MyRigidbody.velocity.magnitude;
 			// Same wet/dry drag mix as debris, for one block.
-			float num2 = num * 0.1f + (1f - num) * 0.02f;
-			float num3 = Mathf.Max(num2, (float)_settings.Mass.Kg * PhysicsConstants.DebrisDragPerKilo * Mathf.Pow(magnitude2, 2f));
-			MyRigidbody.drag = Mathf.Lerp(MyRigidbody.drag, num3, 0.1f);
-			float num4 = Mathf.Max(num2 * 2f, (float)_settings.Mass.Kg * PhysicsConstants.DebrisAngularDragPerKilo * Mathf.Pow(magnitude, 2f));
-			MyRigidbody.angularDrag = Mathf.Lerp(MyRigidbody.angularDrag, num4, 0.1f);
+			float baseDrag = submersion * 0.1f + (1f - submersion) * 0.02f;
+			float drag = Mathf.Max(baseDrag, (float)_settings.Mass.Kg * PhysicsConstants.DebrisDragPerKilo * Mathf.Pow(speed, 2f));
+			MyRigidbody.drag = Mathf.Lerp(MyRigidbody.drag, drag, 0.1f);
+			float angularDrag = Mathf.Max(baseDrag * 2f, (float)_settings.Mass.Kg * PhysicsConstants.DebrisAngularDragPerKilo * Mathf.Pow(angularSpeed, 2f));
+			MyRigidbody.angularDrag = Mathf.Lerp(MyRigidbody.angularDrag, angularDrag, 0.1f);
 		}
 
 		public void Deactivate()

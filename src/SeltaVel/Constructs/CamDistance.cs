@@ -71,17 +71,17 @@ namespace SeltaVel.Constructs
                 return false;
             }
             Vector3 position = cameraData.Position;
-            Vector3 vector = cameraData.Rotation * Vector3.forward;
-            Vector3 rhs = boundingBox.center - position;
+            Vector3 cameraForward = cameraData.Rotation * Vector3.forward;
+            Vector3 toBox = boundingBox.center - position;
             // Both values are floored at 1 so a camera inside or aimed straight at the box never
             // yields zero.
-            Angle = Mathf.Max(1f, Vector3.Angle(vector, rhs));
+            Angle = Mathf.Max(1f, Vector3.Angle(cameraForward, toBox));
             Distance = Mathf.Max(1f, boundingBox.ShortestDistanceFromPoint(position));
             // Scales distance by the current field of view over the player's setting, so zooming
             // in shrinks the effective distance. Example: 30 / 60 gives 0.5, and 200 m behaves
             // like 100 m.
-            float num = GetCameraFov(cameraData) / _controlOptions.Fov;
-            if (Distance * num < _performanceOptions.HighLodReenterDistance * 0.5f)
+            float fovRatio = GetCameraFov(cameraData) / _controlOptions.Fov;
+            if (Distance * fovRatio < _performanceOptions.HighLodReenterDistance * 0.5f)
             {
                 if (CurrentLevelOfDetail != LevelOfDetail.High)
                 {
@@ -89,7 +89,7 @@ namespace SeltaVel.Constructs
                     return true;
                 }
             }
-            else if (Distance * num < _performanceOptions.HighLodReenterDistance)
+            else if (Distance * fovRatio < _performanceOptions.HighLodReenterDistance)
             {
                 if (CurrentLevelOfDetail != LevelOfDetail.Standard)
                 {
@@ -97,7 +97,7 @@ namespace SeltaVel.Constructs
                     return true;
                 }
             }
-            else if (Distance * num > _performanceOptions.LowLodDistance && CurrentLevelOfDetail != LevelOfDetail.Low)
+            else if (Distance * fovRatio > _performanceOptions.LowLodDistance && CurrentLevelOfDetail != LevelOfDetail.Low)
             {
                 CurrentLevelOfDetail = LevelOfDetail.Low;
                 return true;

@@ -39,19 +39,19 @@ namespace SeltaVel.Effects.Creators.FancyFlashes.Internal
 
         private void Update()
         {
-            float num = Time.time - startTime;
+            float elapsed = Time.time - startTime;
             if (canUpdate)
             {
-                float num2 = num / GraphTimeMultiplier;
-                float intensity = LightCurve.Evaluate(num2) * GraphIntensityMultiplier;
+                float curveTime = elapsed / GraphTimeMultiplier;
+                float intensity = LightCurve.Evaluate(curveTime) * GraphIntensityMultiplier;
                 lightSource.intensity = intensity;
                 // Range is never read from the curve before 0.1, so during the rise it stays at
                 // the peak value (1 × Range = 3 by default).
-                lightSource.range = LightCurve.Evaluate(Math.Max(0.1f, num2)) * Range;
+                lightSource.range = LightCurve.Evaluate(Math.Max(0.1f, curveTime)) * Range;
             }
             // Updates stop once GraphTimeMultiplier has elapsed, and the light keeps the values
             // from its last update.
-            if (num >= GraphTimeMultiplier)
+            if (elapsed >= GraphTimeMultiplier)
             {
                 canUpdate = false;
             }

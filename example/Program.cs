@@ -22,7 +22,7 @@ public static class Program
         var gameState = new GameObject("GAME STATE");
         gameState.AddComponent<GameEventsRunner>();
         gameState.AddComponent<NetworkView>();
-        gameState.AddComponent<EffectRcps>();
+        gameState.AddComponent<EffectRpcs>();
 
         var camera = new GameObject("Main Camera") { tag = "MainCamera" };
         camera.AddComponent<Camera>();

@@ -121,9 +121,9 @@ namespace Effects.Tests
             Assert.True(splash.IsActive && splash.PS.isPlaying);
             Assert.Equal(at, splash.transform.position);
             Assert.InRange(splash.PS.main.startSize.constant, 0.525f, 0.75f);
-            Assert.Equal(1.5f, splash.PS2.main.startSize.constant);
-            Assert.Equal(1.5f, splash.PS3.main.startSize.constant);
-            Assert.InRange(splash.PS4.main.startSize.constant, 0.975f, 1.875f);
+            Assert.Equal(1.5f, splash.WaterSplash.main.startSize.constant);
+            Assert.Equal(1.5f, splash.WaterCloud.main.startSize.constant);
+            Assert.InRange(splash.WaterRing.main.startSize.constant, 0.975f, 1.875f);
         }
 
         [Fact]

@@ -25,7 +25,7 @@ namespace Effects.Tests
             GameState = new GameObject("GAME STATE");
             GameState.AddComponent<GameEventsRunner>();
             GameState.AddComponent<NetworkView>();
-            GameState.AddComponent<EffectRcps>();
+            GameState.AddComponent<EffectRpcs>();
             MainCamera = new GameObject("Main Camera") { tag = "MainCamera" };
             MainCamera.AddComponent<Camera>();
         }

@@ -250,7 +250,7 @@ namespace Effects.Tests
             FreshVisualiser();
             var peer = new GameObject("Peer");
             peer.AddComponent<NetworkView>();
-            peer.AddComponent<EffectRcps>();
+            peer.AddComponent<EffectRpcs>();
             Net.IsServer = server;
             try
             {

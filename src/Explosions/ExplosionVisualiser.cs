@@ -94,7 +94,7 @@ namespace SeltaVel.Effects.Explosions
                 // The original position and size are sent, not the chosen prefab or scaler.
                 Coms.AddRpc(
                     new RpcRequest((n) =>
-                        EffectRcps.Explosion(n, gameWorldPosition, size)));
+                        EffectRpcs.Explosion(n, gameWorldPosition, size)));
             }
         }
 

@@ -10,7 +10,7 @@ using UnityEngine;
 namespace SeltaVel.Effects.MusicManagers
 {
 	/// <summary>
-	/// Unity component that owns two audio sources: AS1 carries the incoming song and AS2 the song
+	/// Unity component that owns two audio sources: the primary source carries the incoming song and the fading source the song
 	/// fading out, so a cross-fade needs both.
 	/// </summary>
 	public class AdvMusicPlayer : MonoBehaviour, IAdvMusicPlayer
@@ -31,9 +31,9 @@ namespace SeltaVel.Effects.MusicManagers
 
 		public static bool _debug = false;
 
-		private AudioSource AS1;
+		private AudioSource _primarySource;
 
-		private AudioSource AS2;
+		private AudioSource _fadingSource;
 
 		private bool _spoolingUpANewSong = false;
 
@@ -123,7 +123,7 @@ namespace SeltaVel.Effects.MusicManagers
 				yield return new WaitForSeconds(0.25f);
 			}
 			// Only one song may fade at a time: an earlier fade is cut off before the current song
-			// takes over AS2.
+			// takes over the fading source.
 			if (this._fadingSong != null)
 			{
 				this._fadingSong.Stop();
@@ -132,10 +132,10 @@ namespace SeltaVel.Effects.MusicManagers
 			if (this._currentSong != null && this._currentSong != song)
 			{
 				this._fadingSong = this._currentSong;
-				this._fadingSong.FadeOut(this.AS2);
+				this._fadingSong.FadeOut(this._fadingSource);
 			}
 			this._currentSong = song;
-			this._currentSong.FadeIn(this.AS1);
+			this._currentSong.FadeIn(this._primarySource);
 			// Cleared last so PlaySong refuses further requests for the whole load and swap.
 			this._spoolingUpANewSong = false;
 		}
@@ -193,7 +193,7 @@ namespace SeltaVel.Effects.MusicManagers
 			if (this._currentSong != null)
 			{
 				this._fadingSong = this._currentSong;
-				this._fadingSong.FadeOut(this.AS2);
+				this._fadingSong.FadeOut(this._fadingSource);
 			}
 			this._currentSong = null;
 			this.MusicStopped = true;
@@ -208,12 +208,12 @@ namespace SeltaVel.Effects.MusicManagers
 		{
 			// Runs only if either source is missing, so repeated Awake calls do not keep adding
 			// sources.
-			if (!this.AS1 || !this.AS2)
+			if (!this._primarySource || !this._fadingSource)
 			{
-				this.AS1 = this.gameObject.EnsureComponent<AudioSource>();
-				this.AS2 = this.gameObject.AddComponent<AudioSource>();
-				this.AS1.priority = 0;
-				this.AS2.priority = 0;
+				this._primarySource = this.gameObject.EnsureComponent<AudioSource>();
+				this._fadingSource = this.gameObject.AddComponent<AudioSource>();
+				this._primarySource.priority = 0;
+				this._fadingSource.priority = 0;
 			}
 			AdvMusicPlayer.i = this;
 		}

@@ -54,7 +54,7 @@ namespace SeltaVel.Effects.Regulation
 			GameEvents.StartEvent.RegWithEvent(Starting, false);
 		}
 
-		private void SetDegratedModeEnterAndExit(float enterFps, float leaveFps)
+		private void SetDegradedModeEnterAndExit(float enterFps, float leaveFps)
 		{
 			_enterBelow = enterFps;
 			_leaveAbove = leaveFps;
@@ -75,7 +75,7 @@ namespace SeltaVel.Effects.Regulation
 		public void Update(ITimeStep t)
 		{
 			// Thresholds are read from the profile every frame, so changes apply at once.
-			SetDegratedModeEnterAndExit(_profile.DegradedEnterFPS, _profile.DegradedExitFPS);
+			SetDegradedModeEnterAndExit(_profile.DegradedEnterFPS, _profile.DegradedExitFPS);
 
 			_count++;
 			if (_count == 20)

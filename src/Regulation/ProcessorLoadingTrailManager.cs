@@ -24,25 +24,25 @@ namespace SeltaVel.Effects.Regulation
 			get { return _instance ?? (_instance = new ProcessorLoadingTrailManager()); }
 		}
 
-		private bool _allowingTrials = true;
+		private bool _allowingTrails = true;
 
 		private List<TrailWrapper> _trails = new List<TrailWrapper>();
 
 		private void MakeDecision(ITimeStep dt)
 		{
-			if (ProcessorLoading.Instance.FullMode && !_allowingTrials)
+			if (ProcessorLoading.Instance.FullMode && !_allowingTrails)
 			{
 				_trails = _trails.Where(t => t.Exists).ToList();
 
-				_allowingTrials = true;
+				_allowingTrails = true;
 				foreach (TrailWrapper t in _trails)
 					t.Loading_On();
 			}
-			else if (!ProcessorLoading.Instance.FullMode && _allowingTrials)
+			else if (!ProcessorLoading.Instance.FullMode && _allowingTrails)
 			{
 				_trails = _trails.Where(t => t.Exists).ToList();
 
-				_allowingTrials = false;
+				_allowingTrails = false;
 				foreach (TrailWrapper t in _trails)
 					t.Loading_Off();
 			}
@@ -54,13 +54,13 @@ namespace SeltaVel.Effects.Regulation
 			_trails = _trails.Where(t => t.Exists).ToList();
 		}
 
-		public void AddTrial(TrailWrapper newTrail)
+		public void AddTrail(TrailWrapper newTrail)
 		{
 			if (!_trails.Contains(newTrail))
 			{
 				_trails.Add(newTrail);
 				// A trail added during degraded mode is disabled without fading.
-				if (!_allowingTrials)
+				if (!_allowingTrails)
 					newTrail.Loading_OffImmediate();
 			}
 		}

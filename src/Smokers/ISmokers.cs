@@ -4,6 +4,6 @@ namespace SeltaVel.Effects.Smokers
 {
 	public interface ISmokers
 	{
-		ISmoker GetSmoker(IParent C, Vector3 localPosition, Vector3 localForward);
+		ISmoker GetSmoker(IParent parent, Vector3 localPosition, Vector3 localForward);
 	}
 }

@@ -57,13 +57,13 @@ namespace SeltaVel.Effects.Smokers
 		/// Callers must request the same smoker at least every 1.2 s to keep it alive. Reuse needs
 		/// the same parent, position and forward.
 		/// </summary>
-		public ISmoker GetSmoker(IParent C, Vector3 localPosition, Vector3 localForward)
+		public ISmoker GetSmoker(IParent parent, Vector3 localPosition, Vector3 localForward)
 		{
-			ISmokerToManager s = AllSmokers.FirstOrDefault(t => (t.Parent == C && t.LocalPosition == localPosition && t.LocalForward == localForward));
+			ISmokerToManager s = AllSmokers.FirstOrDefault(t => (t.Parent == parent && t.LocalPosition == localPosition && t.LocalForward == localForward));
 
 			if (s == null)
 			{
-				s = new Smoker(C, localPosition, localForward);
+				s = new Smoker(parent, localPosition, localForward);
 				AllSmokers.Add(s);
 			}
 
@@ -92,19 +92,19 @@ namespace SeltaVel.Effects.Smokers
 
 		private bool _enabled = true;
 
-		public void SetEnabled(bool enab)
+		public void SetEnabled(bool enabled)
 		{
 			// Skips SetActive when the state is unchanged.
-			if (enab == _enabled)
+			if (enabled == _enabled)
 				return;
-			_enabled = enab;
-			GO.SetActive(enab);
+			_enabled = enabled;
+			GO.SetActive(enabled);
 		}
 
 
-		public Smoker(IParent C, Vector3 localPosition, Vector3 localForward)
+		public Smoker(IParent parent, Vector3 localPosition, Vector3 localForward)
 		{
-			Parent = C;
+			Parent = parent;
 			LocalPosition = localPosition;
 			LocalForward = localForward;
 

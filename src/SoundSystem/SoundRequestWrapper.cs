@@ -106,11 +106,11 @@ namespace SeltaVel.Effects.SoundSystem
             return Mathf.Max(0f, GameTimer.Instance.TimeCache - TimeToPlayAt(useSpeedOfSound));
         }
 
-        public float Priority(bool useSpeedOfSouns)
+        public float Priority(bool useSpeedOfSound)
         {
             // Not yet due requests get zero priority.
-            return ShouldHavePlayedByNow(useSpeedOfSouns)
-                ? VolumeToPlayAt*Request.PriorityWeighting*DeltaToPlayTime(useSpeedOfSouns)
+            return ShouldHavePlayedByNow(useSpeedOfSound)
+                ? VolumeToPlayAt*Request.PriorityWeighting*DeltaToPlayTime(useSpeedOfSound)
                 : 0f;
         }
 

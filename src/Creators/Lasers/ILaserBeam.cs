@@ -4,7 +4,7 @@ namespace SeltaVel.Effects.Creators.Lasers
 {
 	public interface ILaserBeam
 	{
-		void SetRange(float MaxLength);
+		void SetRange(float maxLength);
 
 		void SetWidth(float width);
 

@@ -18,22 +18,22 @@ namespace SeltaVel.Effects.Creators.Lasers
 		/// </summary>
 		public override void RenderLaser()
 		{
-			float maxLength = 0f;
+			float length = 0f;
 			RaycastHit raycastHit;
 			if (Physics.Raycast(this.myTransform.position, this.myTransform.forward, out raycastHit, this.maxLength, (int)LayerMasks.noShield))
 			{
-				maxLength = raycastHit.distance;
+				length = raycastHit.distance;
 				this.thingHit = raycastHit.collider.transform;
 			}
 			else
 			{
-				maxLength = this.maxLength;
+				length = this.maxLength;
 				this.thingHit = null;
 			}
 
 			// Point 1 lies on local z, while endPoint is in world space.
-			this.LineRenderer.SetPosition(1, new Vector3(0f, 0f, maxLength));
-			this.endPoint = this.myTransform.position + this.myTransform.forward * maxLength;
+			this.LineRenderer.SetPosition(1, new Vector3(0f, 0f, length));
+			this.endPoint = this.myTransform.position + this.myTransform.forward * length;
 		}
 
 		public Vector3 endPoint;

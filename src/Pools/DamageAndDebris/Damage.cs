@@ -52,7 +52,7 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 		{
 		}
 
-		public void ActivateHere(Vector3 pos, Quaternion rot, IRenderableAsDamage B)
+		public void ActivateHere(Vector3 pos, Quaternion rot, IRenderableAsDamage renderable)
 		{
 			// A reused slot that is still live first detaches from its old debris.
 			if (IsActive)
@@ -61,16 +61,16 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 			}
 			gameObject.SetActive(true);
 			_currentHealth = 10f;
-			Mass = B.GetMass();
-			Volume = B.GetDisplacedVolume();
+			Mass = renderable.GetMass();
+			Volume = renderable.GetDisplacedVolume();
 			MyTransform.position = pos;
 			MyTransform.rotation = rot;
 			// Without a mesh the renderer stays disabled, but mass and volume still count.
-			if (B.GetOurMesh()?.HasMesh ?? false)
+			if (renderable.GetOurMesh()?.HasMesh ?? false)
 			{
-				_mf.mesh = B.GetOurMesh().GetMesh();
+				_mf.mesh = renderable.GetOurMesh().GetMesh();
 				_mr.enabled = true;
-				_mr.sharedMaterial = B.GetMaterial();
+				_mr.sharedMaterial = renderable.GetMaterial();
 				int vertexCount = _mf.mesh.vertexCount;
 				Color white = Color.white;
 				// Vertex colours are reset to white so tints from earlier use don't carry over.
@@ -85,10 +85,10 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 			_activationTime = Time.time;
 		}
 
-		public void AssignToDebris(IDebris D)
+		public void AssignToDebris(IDebris debris)
 		{
-			Debris = D;
-			MyTransform.parent = D.MyTransform;
+			Debris = debris;
+			MyTransform.parent = debris.MyTransform;
 		}
 
 		public void DeactivateForSeparationOnly()

@@ -23,10 +23,10 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 		{
 		}
 
-		public Damage ActivateHere(Vector3 position, Quaternion rotation, IRenderableAsDamage B)
+		public Damage ActivateHere(Vector3 position, Quaternion rotation, IRenderableAsDamage renderable)
 		{
 			Damage result = PoolArray[Indexor.CycleIndex()];
-			result.ActivateHere(position, rotation, B);
+			result.ActivateHere(position, rotation, renderable);
 			return result;
 		}
 	}

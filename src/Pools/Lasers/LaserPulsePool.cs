@@ -16,11 +16,11 @@ namespace SeltaVel.Effects.Pools.Lasers
 
         public LaserPulseRender ActivateHere(LaserPulseSpecification spec)
         {
-            LaserPulseRender l = PoolArray[Indexor.CycleIndex()];
+            LaserPulseRender pulse = PoolArray[Indexor.CycleIndex()];
 
-            l.Activate(spec);
+            pulse.Activate(spec);
 
-            return l;
+            return pulse;
         }
 
         public override void Reset()

@@ -34,12 +34,12 @@ namespace SeltaVel.Effects.Pools.Placements
             gameObject.SetActive(false);
         }
 
-        public void ActivateHere(Vector3 parentPosition, Quaternion parentRotation, Vector3 localPosition, Quaternion localRotation, Mesh mesh, Material m)
+        public void ActivateHere(Vector3 parentPosition, Quaternion parentRotation, Vector3 localPosition, Quaternion localRotation, Mesh mesh, Material material)
         {
             IsActive = true;
             gameObject.SetActive(true);
             _meshFilter.mesh = mesh;
-            _meshRenderer.sharedMaterial = m;
+            _meshRenderer.sharedMaterial = material;
 
             _localRotation = localRotation;
             _localPosition = localPosition;

@@ -55,19 +55,19 @@ namespace SeltaVel.Effects.Pools.Placements
         }
         public void ActivateHere(Vector3 parentPosition, Quaternion parentRotation, Vector3 localPosition, Quaternion localRotation, PlacementIndicatorType type, PlacementIndicatorColor yesNo)
         {
-            Material m;
+            Material material;
 
             // Any colour value other than red uses green.
             switch (yesNo)
             {
                 case PlacementIndicatorColor.Green:
-                    m = _green;
+                    material = _green;
                     break;
                 case PlacementIndicatorColor.Red:
-                    m = _red;
+                    material = _red;
                     break;
                 default:
-                    m = _green;
+                    material = _green;
                     break;
             }
 
@@ -75,16 +75,16 @@ namespace SeltaVel.Effects.Pools.Placements
             switch (type)
             {
                 case PlacementIndicatorType.placement:
-                    PoolArray[Indexor.CycleIndex()].ActivateHere(parentPosition, parentRotation, localPosition, localRotation, _meshPlacement, m);
+                    PoolArray[Indexor.CycleIndex()].ActivateHere(parentPosition, parentRotation, localPosition, localRotation, _meshPlacement, material);
                     break;
                 case PlacementIndicatorType.receive:
-                    PoolArray[Indexor.CycleIndex()].ActivateHere(parentPosition, parentRotation, localPosition, localRotation, _meshIn, m);
+                    PoolArray[Indexor.CycleIndex()].ActivateHere(parentPosition, parentRotation, localPosition, localRotation, _meshIn, material);
                     break;
                 case PlacementIndicatorType.give:
-                    PoolArray[Indexor.CycleIndex()].ActivateHere(parentPosition, parentRotation, localPosition, localRotation, _meshOut, m);
+                    PoolArray[Indexor.CycleIndex()].ActivateHere(parentPosition, parentRotation, localPosition, localRotation, _meshOut, material);
                     break;
                 case PlacementIndicatorType.both:
-                    PoolArray[Indexor.CycleIndex()].ActivateHere(parentPosition, parentRotation, localPosition, localRotation, _meshBoth, m);
+                    PoolArray[Indexor.CycleIndex()].ActivateHere(parentPosition, parentRotation, localPosition, localRotation, _meshBoth, material);
                     break;
             }
         }

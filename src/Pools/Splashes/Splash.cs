@@ -12,12 +12,12 @@ namespace SeltaVel.Effects.Pools.Splashes
         public Transform myTransform;
         public ParticleSystem PS;
         
-        public ParticleSystem PS2;
+        public ParticleSystem WaterSplash;
 
         
-        public ParticleSystem PS3;
+        public ParticleSystem WaterCloud;
         
-        public ParticleSystem PS4;
+        public ParticleSystem WaterRing;
 
         public IPool Pool { get; set; }
 
@@ -33,9 +33,9 @@ namespace SeltaVel.Effects.Pools.Splashes
             
             PS = GetComponent<ParticleSystem>();
             // The child names must exist in the prefab or Awake fails.
-            PS4 = transform.Find("impactWaterRing").GetComponent<ParticleSystem>();
-            PS3 = transform.Find("impactWaterCloud").GetComponent<ParticleSystem>();
-            PS2 = transform.Find("impactWaterSplash").GetComponent<ParticleSystem>();
+            WaterRing = transform.Find("impactWaterRing").GetComponent<ParticleSystem>();
+            WaterCloud = transform.Find("impactWaterCloud").GetComponent<ParticleSystem>();
+            WaterSplash = transform.Find("impactWaterSplash").GetComponent<ParticleSystem>();
         }
         
         public void Deactivate()
@@ -66,14 +66,14 @@ namespace SeltaVel.Effects.Pools.Splashes
             var main = PS.main;
             // Size grows with particles, e.g. particles 10 gives 0.35 to 0.5.
             main.startSize = UnityEngine.Random.Range(0.35f, 0.5f) * particles / 10f;
-            var main2 = PS2.main;
+            var splashMain = WaterSplash.main;
             // Particles 15 gives 1.5, and 5 gives 0.5.
-            main2.startSize = particles / 10f;
-            var main3 = PS3.main;
-            main3.startSize = particles / 10f;
-            var main4 = PS4.main;
-            main4.startSize = UnityEngine.Random.Range(0.65f, 1.25f) * particles / 10f;
-            PS4.transform.rotation = Quaternion.Euler(-90, 0, 0);
+            splashMain.startSize = particles / 10f;
+            var cloudMain = WaterCloud.main;
+            cloudMain.startSize = particles / 10f;
+            var ringMain = WaterRing.main;
+            ringMain.startSize = UnityEngine.Random.Range(0.65f, 1.25f) * particles / 10f;
+            WaterRing.transform.rotation = Quaternion.Euler(-90, 0, 0);
             PS.Play();
             // Returns to the pool after a fixed 2.5 s whatever the size.
             Invoke("Deactivate", 2.5f);

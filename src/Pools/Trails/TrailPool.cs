@@ -56,15 +56,15 @@ namespace SeltaVel.Effects.Pools.Trails
 
         public struct CreateCallback : ICallback
         {
-            private readonly TrailPool _obj;
+            private readonly TrailPool _pool;
             private readonly IPositionAndRotation _reference;
             private readonly Color _color;
             private readonly float _width;
             private readonly float _time;
 
-            public CreateCallback(TrailPool obj, IPositionAndRotation reference, Color color, float width, float time)
+            public CreateCallback(TrailPool pool, IPositionAndRotation reference, Color color, float width, float time)
             {
-                _obj = obj;
+                _pool = pool;
                 _reference = reference;
                 _color = color;
                 _width = width;
@@ -75,8 +75,8 @@ namespace SeltaVel.Effects.Pools.Trails
             {
                 // Takes the next slot in rotation, so with all 1000 in use the oldest trail is
                 // reused.
-                TrailFollower t = _obj.PoolArray[_obj.Indexor.CycleIndex()];
-                t.CreateHere(_reference, _color, _width, _time);
+                TrailFollower follower = _pool.PoolArray[_pool.Indexor.CycleIndex()];
+                follower.CreateHere(_reference, _color, _width, _time);
             }
         }
     }

@@ -19,7 +19,7 @@ namespace SeltaVel.Effects.Regulation.Trails
 			: base(tr)
 		{
 			// Registers itself with the manager on construction.
-			ProcessorLoadingTrailManager.Instance.AddTrial(this);
+			ProcessorLoadingTrailManager.Instance.AddTrail(this);
 		}
 
 		public bool Exists { get { return _trail != null; } }

@@ -9,7 +9,6 @@ using SeltaVel.Core.Widgets;
 using SeltaVel.PlayerProfiles;
 using SeltaVel.Profiling;
 using UnityEngine;
-using AbstractModule = SeltaVel.Profiling.AbstractModule<SeltaVel.Effects.EffectsProfile>;
 
 namespace SeltaVel.Effects.SoundSystem.Internal
 {
@@ -65,7 +64,7 @@ namespace SeltaVel.Effects.SoundSystem.Internal
 		public IEnumerator PlayOnceHere(SoundRequestWrapper request)
 		{
 			if (P.Active)
-				AbstractModule.Instance.AudioSourcePlay.Start();
+				EffectsProfile.Instance.AudioSourcePlay.Start();
 			_audioSource.volume = request.Request.Volume;
 			// Pitch follows Time.timeScale, so slowed game time lowers the sound. With timeScale 0
 			// the pitch is 0.
@@ -86,7 +85,7 @@ namespace SeltaVel.Effects.SoundSystem.Internal
 			_audioSource.clip = request.Request.ClipDefinition.AudioClip;
 			_audioSource.Play();
 			if (P.Active)
-				AbstractModule.Instance.AudioSourcePlay.Finish(-1);
+				EffectsProfile.Instance.AudioSourcePlay.Finish(-1);
 
 			// Waits 0.05 s past the clip length before the player is released.
 			yield return new WaitForSeconds(request.Request.ClipDefinition.AudioClip.length + 0.05f);

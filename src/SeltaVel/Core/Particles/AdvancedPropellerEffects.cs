@@ -18,7 +18,7 @@ namespace SeltaVel.Core.Particles
         protected ParticleEffectManager _wake2Effect = null;
 
         protected bool _IsWakeDisplayed = false;
-        protected bool _IsAlternateDisplayedDisplayed = false;
+        protected bool _IsAlternateDisplayed = false;
         /// <summary>
         /// Holds the frames left in a wake fade: positive fades in, negative fades out, zero means
         /// idle.
@@ -66,7 +66,7 @@ namespace SeltaVel.Core.Particles
             TheEmissionUpdateToCall(dt, waterLevel, fraction);
         }
 
-        public void TheEmissionUpdateToCall(float dt, float wl, float speed)
+        public void TheEmissionUpdateToCall(float dt, float waterLevel, float speed)
         {
             if (Mathf.Abs(speed) <= 0.001f)
             {
@@ -74,7 +74,7 @@ namespace SeltaVel.Core.Particles
             }
             else
             {
-                float distance = wl - transform.position.y;
+                float distance = waterLevel - transform.position.y;
                 // Bubbles and wake run only when the propeller sits more than 0.9 below the water
                 // level. Shallower or above water, everything stops.
                 if (distance > 0.9f)
@@ -144,9 +144,9 @@ namespace SeltaVel.Core.Particles
         /// </summary>
         protected void RestartAlternate()
         {
-            if (!_IsAlternateDisplayedDisplayed)
+            if (!_IsAlternateDisplayed)
             {
-                _IsAlternateDisplayedDisplayed = true;
+                _IsAlternateDisplayed = true;
                 _bubblesEffect?.FullRestart(true);
                 _bubblesAlternateEffect?.FullRestart(true);
             }
@@ -172,9 +172,9 @@ namespace SeltaVel.Core.Particles
 
         protected void StopAlternate()
         {
-            if (_IsAlternateDisplayedDisplayed)
+            if (_IsAlternateDisplayed)
             {
-                _IsAlternateDisplayedDisplayed = false;
+                _IsAlternateDisplayed = false;
                 _bubblesEffect?.Stop(true);
                 _bubblesAlternateEffect?.Stop(true);
             }

@@ -3,7 +3,7 @@ namespace SeltaVel.Effects
 	using SeltaVel.Effects.Explosions;
 	using UnityEngine;
 
-	public class EffectRcps : MonoBehaviour
+	public class EffectRpcs : MonoBehaviour
 	{
 		/// <summary>
 		/// Runs on remote peers only, because the static sender uses RPCMode.Others. The sender

@@ -60,7 +60,7 @@ namespace SeltaVel.Effects.Cameras
                     // Yaw is read back from the transform each frame, but pitch is kept in
                     // rotationY because euler x reads back as 0..360.
                     rotationX = transform.localEulerAngles.y + (Input.GetAxis("Mouse X") * sensitivityX * timeScaleFactor);
-                    rotationY += Input.GetAxis("Mouse Y") * sensitivityY * timeScaleFactor * (float) _options
+                    rotationY += Input.GetAxis("Mouse Y") * sensitivityY * timeScaleFactor * _options
                         .GetMouseInvertSign();
                     // ±89 keeps pitch off the straight up and down poles, where yaw would flip.
                     rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
@@ -72,7 +72,7 @@ namespace SeltaVel.Effects.Cameras
                 }
                 else
                 {
-                    rotationY += Input.GetAxis("Mouse Y") * sensitivityY * timeScaleFactor * (float) _options
+                    rotationY += Input.GetAxis("Mouse Y") * sensitivityY * timeScaleFactor * _options
                         .GetMouseInvertSign();
                     rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
                     transform.localEulerAngles = new Vector3(-rotationY, transform.localEulerAngles.y, 0f);
@@ -80,7 +80,7 @@ namespace SeltaVel.Effects.Cameras
             }
             // This overwrites the inspector values every frame. A speed change applies from the
             // next frame.
-            var mouseSpeed = (Vector2) _options.GetMouseSpeed();
+            var mouseSpeed = _options.GetMouseSpeed();
             sensitivityX = 15f * mouseSpeed.x;
             sensitivityY = 15f * mouseSpeed.y;
         }

@@ -1,5 +1,3 @@
-using Interp = SeltaVel.Core.Help.Interp;
-using Axes = SeltaVel.Core.Enumerations.enumRotationAxes;
 using SeltaVel.Core;
 using SeltaVel.Core.Enumerations;
 using SeltaVel.Core.Help;
@@ -65,7 +63,7 @@ namespace SeltaVel.Effects.Cameras
 
         public void LateUpdate()
         {
-            var mouseSpeed = (Vector2) _options.GetMouseSpeed();
+            var mouseSpeed = _options.GetMouseSpeed();
             // Inspector speeds are overwritten each frame. With the 0.5 factor below, at mouse
             // speed 1 one axis unit gives 125° of yaw or 60° of pitch.
             xSpeed = 250 * mouseSpeed.x;

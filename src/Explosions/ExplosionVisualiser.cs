@@ -47,7 +47,6 @@ namespace SeltaVel.Effects.Explosions
             {
                 return;
             }
-            Vector3 position = gameWorldPosition;
             ExplosionSize explosionSize = Selector(size);
             // The scaler is the request divided by the chosen size's integer value. A zero value
             // gives infinity or NaN in float division, which the next check catches.
@@ -61,29 +60,29 @@ namespace SeltaVel.Effects.Explosions
 
             if (explosionSize == ExplosionSize.Huge)
             {
-                this.Spawn(R_MuzzleFlashExplosion.EXP_Huge, position, scaler);
+                this.Spawn(R_MuzzleFlashExplosion.EXP_Huge, gameWorldPosition, scaler);
             }
             else if (explosionSize == ExplosionSize.Large)
             {
-                this.Spawn(R_MuzzleFlashExplosion.EXP_Large, position, scaler);
+                this.Spawn(R_MuzzleFlashExplosion.EXP_Large, gameWorldPosition, scaler);
             }
             else if (explosionSize == ExplosionSize.Medium)
             {
-                this.Spawn(R_MuzzleFlashExplosion.EXP_Medium, position, scaler);
+                this.Spawn(R_MuzzleFlashExplosion.EXP_Medium, gameWorldPosition, scaler);
             }
             else
             {
-                this.Spawn(R_MuzzleFlashExplosion.EXP_Small, position, scaler);
+                this.Spawn(R_MuzzleFlashExplosion.EXP_Small, gameWorldPosition, scaler);
             }
 
             if (sound == null)
             {
-                sound = ((AssetHolder)Configured.i).AudioCollections.GetRandomClipByCollectionName ( "Explosions" );
+                sound = Configured.i.AudioCollections.GetRandomClipByCollectionName("Explosions");
             }
 
             if (sound != null)
             {
-                SoundRequest soundRequest = MakeSoundRequest(position, sound);
+                SoundRequest soundRequest = MakeSoundRequest(gameWorldPosition, sound);
                 // Sound range grows with size; for example, size 4 gives a minimum distance of 20.
                 soundRequest.MinDistance = size*5f;
                 Pooler.GetPool<AdvSoundManager>().PlaySound(soundRequest);
@@ -115,8 +114,7 @@ namespace SeltaVel.Effects.Explosions
 		{
 			// The int overload excludes the maximum, so every index in the array is reachable.
 			int index = Random.Range(0, prefabs.Length);
-			ComponentLoader<ParticleSystem> componentLoader = prefabs[index];
-			var particle = componentLoader.InstantiateACopy(gameWorldPosition, Quaternion.identity);
+			var particle = prefabs[index].InstantiateACopy(gameWorldPosition, Quaternion.identity);
 			particle.transform.localScale = new Vector3(scaler, scaler, scaler);
 			// Destroyed after 5 seconds whatever the scale.
 			Object.Destroy(particle.gameObject, 5f);
@@ -126,8 +124,7 @@ namespace SeltaVel.Effects.Explosions
 			{
 				var mainModule = particle.main;
 				mainModule.simulationSpeed = 1f/scaler;
-				ParticleSystem[] componentsInChildren = particle.gameObject.GetComponentsInChildren<ParticleSystem>();
-				foreach (ParticleSystem particleSystem in componentsInChildren)
+				foreach (ParticleSystem particleSystem in particle.gameObject.GetComponentsInChildren<ParticleSystem>())
 				{
 					mainModule = particleSystem.main;
 					mainModule.simulationSpeed = 1f/scaler;
@@ -147,11 +144,7 @@ namespace SeltaVel.Effects.Explosions
 			randomSelection.Add(ExplosionSize.Medium);
 			randomSelection.Add(ExplosionSize.Small);
 			ExplosionSize result = randomSelection.Select(
-				delegate(ExplosionSize t)
-				{
-					var value = Maths.NormalProbability(desiredSize, (float)t, 3f);
-					return value;
-				});
+				t => Maths.NormalProbability(desiredSize, (float)t, 3f));
 			if (result == ExplosionSize.Unassigned)
 			{
 				return ExplosionSize.Huge;

@@ -53,23 +53,15 @@ namespace SeltaVel.Effects.Loot
 
 		public void Color(Color color)
 		{
-			using (List<LineRenderer>.Enumerator enumerator = this._lineRenderers.GetEnumerator())
+			foreach (LineRenderer lineRenderer in this._lineRenderers)
 			{
-				while (enumerator.MoveNext())
-				{
-					LineRenderer current = enumerator.Current;
-					current.startColor = color;
-					current.endColor = color;
-				}
+				lineRenderer.startColor = color;
+				lineRenderer.endColor = color;
 			}
-			using (List<ParticleSystem>.Enumerator enumerator2 = this._particleSystems.GetEnumerator())
+			foreach (ParticleSystem particleSystem in this._particleSystems)
 			{
-				while (enumerator2.MoveNext())
-				{
-					ParticleSystem current2 = enumerator2.Current;
-					ParticleSystem.MainModule main = current2.main;
-					main.startColor = color;
-				}
+				ParticleSystem.MainModule main = particleSystem.main;
+				main.startColor = color;
 			}
 		}
 

@@ -2,6 +2,7 @@ using System.Collections;
 using SeltaVel.Core;
 using SeltaVel.Core.CSharp;
 using SeltaVel.Core.Help;
+using SeltaVel.Core.Logger;
 using SeltaVel.Core.Timing;
 using SeltaVel.Core.Widgets;
 using SeltaVel.PlayerProfiles;
@@ -45,8 +46,8 @@ namespace SeltaVel.Effects.MusicManagers
 
 		public static IAdvMusicPlayer GetSingleton()
 		{
-			IAdvMusicPlayer result;
-			if ((result = AdvMusicPlayer.i) == null)
+			IAdvMusicPlayer result = AdvMusicPlayer.i;
+			if (result == null)
 			{
 				return new MockAdvMusicPlayer();
 			}
@@ -81,16 +82,15 @@ namespace SeltaVel.Effects.MusicManagers
 		/// </summary>
 		public bool PlaySong(SongChance<FtdSong> songSelection)
 		{
-			bool result;
 			if (_debug)
 			{
 				if (songSelection == null)
 				{
-					global::SeltaVel.Core.Logger.AdvLogger.LogInfo("No song selected", global::SeltaVel.Core.Logger.LogOptions.None);
+					AdvLogger.LogInfo("No song selected", LogOptions.None);
 				}
 				else
 				{
-					global::SeltaVel.Core.Logger.AdvLogger.LogInfo("tags: " + songSelection.Request.RawTagString + " is the request behind the selection of song " + songSelection.Song.Title, global::SeltaVel.Core.Logger.LogOptions.None);
+					AdvLogger.LogInfo("tags: " + songSelection.Request.RawTagString + " is the request behind the selection of song " + songSelection.Song.Title, LogOptions.None);
 				}
 			}
 			if (songSelection != null)
@@ -102,13 +102,11 @@ namespace SeltaVel.Effects.MusicManagers
 					if (this._currentSong != songSelection.Song || this._currentSong == null || !this._currentSong.IsPlaying())
 					{
 						CoroutineLaunch.StartThisCoroutine(this.PlayInternal(songSelection.Song));
-						result = true;
-						return result;
+						return true;
 					}
 				}
 			}
-			result = false;
-			return result;
+			return false;
 		}
 
 		/// <summary>
@@ -144,7 +142,7 @@ namespace SeltaVel.Effects.MusicManagers
 		{
 			if (_debug)
 			{
-				global::SeltaVel.Core.Logger.AdvLogger.LogInfo("Music re-selection triggered (" + reason + ")", global::SeltaVel.Core.Logger.LogOptions.OnlyWriteInDebugModeToAllLogs);
+				AdvLogger.LogInfo("Music re-selection triggered (" + reason + ")", LogOptions.OnlyWriteInDebugModeToAllLogs);
 			}
 			this.PlaySong(AdvMusicPlayer.MusicManager.TriggerAgain(nullChance));
 		}
@@ -153,7 +151,7 @@ namespace SeltaVel.Effects.MusicManagers
 		{
 			if (_debug)
 			{
-				global::SeltaVel.Core.Logger.AdvLogger.LogInfo(string.Format("Music special-selection triggered  ({0}) [{1}] ({2}%)", reason, specialRequest.RawTagString, (AdvMusicPlayer.MusicManager.WeightingForSpecialCalls() * 100f).R0()), global::SeltaVel.Core.Logger.LogOptions.OnlyWriteInDebugModeToAllLogs);
+				AdvLogger.LogInfo(string.Format("Music special-selection triggered  ({0}) [{1}] ({2}%)", reason, specialRequest.RawTagString, (AdvMusicPlayer.MusicManager.WeightingForSpecialCalls() * 100f).R0()), LogOptions.OnlyWriteInDebugModeToAllLogs);
 			}
 			// NewSongPlayed is stamped only when a song really started, not on every special
 			// request.
@@ -167,14 +165,7 @@ namespace SeltaVel.Effects.MusicManagers
 		{
 			if (_debug)
 			{
-				global::SeltaVel.Core.Logger.AdvLogger.LogInfo(string.Concat(new string[]
-				{
-					"Music delayed-special-selection added (",
-					reason,
-					") [",
-					specialRequest.RawTagString,
-					"]"
-				}), global::SeltaVel.Core.Logger.LogOptions.OnlyWriteInDebugModeToAllLogs);
+				AdvLogger.LogInfo("Music delayed-special-selection added (" + reason + ") [" + specialRequest.RawTagString + "]", LogOptions.OnlyWriteInDebugModeToAllLogs);
 			}
 			AdvMusicPlayer.MusicManager.TriggerSpecialQueued(specialRequest);
 		}
@@ -253,8 +244,7 @@ namespace SeltaVel.Effects.MusicManagers
 					}
 				}
 				// A key-down with no modifiers skips to a new pick with nullChance 0.
-				bool key = this._keyMap.IsKey(KeyInputsFtd.night, KeyInputEventType.KeyDown, ModifierAllows.noModifiers);
-				if (key)
+				if (this._keyMap.IsKey(KeyInputsFtd.night, KeyInputEventType.KeyDown, ModifierAllows.noModifiers))
 				{
 					this.TriggerAgain("Next song pressed.", 0f);
 				}

@@ -40,20 +40,18 @@ namespace SeltaVel.Effects.MusicManagers
 			/// </summary>
 			public float GetVolume(float timeThroughSong)
 			{
-				float result;
 				if (timeThroughSong >= this._fadeTimeFinish)
 				{
-					result = this._desiredVolumeFinish;
+					return this._desiredVolumeFinish;
 				}
 				else if (timeThroughSong <= this._fadeTimeStart)
 				{
-					result = this._desiredVolumeStart;
+					return this._desiredVolumeStart;
 				}
 				else
 				{
-					result = Interp.TwoPoints(this._fadeTimeStart, this._fadeTimeFinish, this._desiredVolumeStart, this._desiredVolumeFinish, timeThroughSong);
+					return Interp.TwoPoints(this._fadeTimeStart, this._fadeTimeFinish, this._desiredVolumeStart, this._desiredVolumeFinish, timeThroughSong);
 				}
-				return result;
 			}
 
 			/// <summary>

@@ -11,10 +11,7 @@ namespace SeltaVel.Effects.MusicManagers
 		/// </summary>
 		public static TagLikelihood[] TagConverter(string tagLine)
 		{
-			string[] entries = tagLine.Replace(" ", "").Split(new char[]
-			{
-				','
-			});
+			string[] entries = tagLine.Replace(" ", "").Split(',');
 			TagLikelihood[] tags = new TagLikelihood[entries.Length];
 			string weight = null;
 			for (int i = 0; i < entries.Length; i++)
@@ -25,8 +22,7 @@ namespace SeltaVel.Effects.MusicManagers
 					tag = tag.Replace("[" + weight + "]", "").ToLowerInvariant();
 					tag = tag.Replace("#", "");
 					tags[i].Tag = tag;
-					float likelihood;
-					if (float.TryParse(weight, NumberStyles.Float, CultureInfo.InvariantCulture, out likelihood))
+					if (float.TryParse(weight, NumberStyles.Float, CultureInfo.InvariantCulture, out float likelihood))
 					{
 						tags[i].Likelihood = likelihood;
 					}

@@ -32,12 +32,9 @@ namespace SeltaVel.Effects.MusicManagers
 			// Each request is counted at most once per selector; duplicates are ignored.
 			if (this._servicedRequests.Add(request))
 			{
-				TagLikelihood[] tags = request.Tags;
-				for (int i = 0; i < tags.Length; i++)
+				foreach (TagLikelihood eachTagAndWeighting in request.Tags)
 				{
-					TagLikelihood eachTagAndWeighting = tags[i];
-					List<TSong> list;
-					if (this._tagsAndSongs.TryGetValue(eachTagAndWeighting.Tag, out list))
+					if (this._tagsAndSongs.TryGetValue(eachTagAndWeighting.Tag, out List<TSong> list))
 					{
 						// A tag's weight is shared among its songs: weight 2 over 4 songs gives
 						// each 0.5 times the request weight.
@@ -53,8 +50,7 @@ namespace SeltaVel.Effects.MusicManagers
 
 		public SongChance<TSong> Pick()
 		{
-			SongChance<TSong> result = this.Widget.Select((SongChance<TSong> t) => t.Likelihood);
-			return result;
+			return this.Widget.Select(t => t.Likelihood);
 		}
 	}
 }

@@ -41,8 +41,8 @@ namespace SeltaVel.Effects.Regulation
 			get
 			{
 				return _instance ?? (_instance = Get.IsUnitTesting
-					? new FakeProcessorLoading() as IProcessorLoading
-					: new ProcessorLoading() as IProcessorLoading);
+					? new FakeProcessorLoading()
+					: new ProcessorLoading());
 			}
 		}
 

@@ -77,8 +77,7 @@ namespace SeltaVel.Effects.SoundSystem
             _audioOptions = ProfileManager.Instance.GetModule<MAudio>();
             GameEvents.Pool.LastPhase.AddJob(this);
 
-            GameObject x = R_Pools.SoundPlayer.Get();
-            base.Spawn(40, x, true);
+            base.Spawn(40, R_Pools.SoundPlayer.Get(), true);
         }
 
         public override void OnDestroy()
@@ -171,7 +170,7 @@ namespace SeltaVel.Effects.SoundSystem
                 ProcessThese(lowest, playingSounds, ref numberSourcesAvailable);
             }
 
-            #region Profling
+            #region Profiling
 
             if (P.Active) EffectsProfile.Instance.AdvSoundManagerUpdateWithoutLocks.Finish();
 
@@ -281,9 +280,7 @@ namespace SeltaVel.Effects.SoundSystem
         {
             // Lazy query: it is evaluated when enumerated, against the request states at that
             // moment.
-            var ordered = requests.Where(t => select(t, useSpeedOfSound)).OrderByDescending(tt => sort(tt, useSpeedOfSound));
-
-            return ordered;
+            return requests.Where(t => select(t, useSpeedOfSound)).OrderByDescending(tt => sort(tt, useSpeedOfSound));
         }
 
         #region Sorters

@@ -80,9 +80,7 @@ namespace SeltaVel.Effects.SoundSystem
 
         private AdvSoundPlayer GetSlot(int index)
         {
-            int num = index%_numberOfSounds;
-
-            return _currentSounds[num];
+            return _currentSounds[index%_numberOfSounds];
         }
     }
 }

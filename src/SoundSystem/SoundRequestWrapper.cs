@@ -49,7 +49,7 @@ namespace SeltaVel.Effects.SoundSystem
 
         public override string ToString()
         {
-            return Request.ClipDefinition.Name.ToString();
+            return Request.ClipDefinition.Name;
         }
 
         public float TimeOfRequest { get; }

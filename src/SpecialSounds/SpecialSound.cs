@@ -115,17 +115,13 @@ namespace SeltaVel.Effects.SpecialSounds
             {
                 // Time scale above 1 is capped so fast-forward does not raise pitch; zero time
                 // scale mutes pitch.
-                float pitch = Mathf.Max(0f, _pitchToAssign.Value*
-                                            PitchModifierForDoppler(Vars.PositionOfSource, VelocityOfSource)*
-                                            Mathf.Min(Time.timeScale, 1f));
-
-                OurAudioSource.pitch = pitch;
+                OurAudioSource.pitch = Mathf.Max(0f, _pitchToAssign.Value*
+                                                     PitchModifierForDoppler(Vars.PositionOfSource, VelocityOfSource)*
+                                                     Mathf.Min(Time.timeScale, 1f));
             }
             else
             {
-                float pitch = Mathf.Max(0f, _pitchToAssign.Value*Mathf.Min(Time.timeScale, 1f));
-
-                OurAudioSource.pitch = pitch;
+                OurAudioSource.pitch = Mathf.Max(0f, _pitchToAssign.Value*Mathf.Min(Time.timeScale, 1f));
             }
 
             UpdateVolumes(_minimumDistanceToAssign.Value, Vars.PositionOfSource);

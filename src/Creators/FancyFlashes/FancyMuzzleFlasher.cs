@@ -27,7 +27,7 @@ namespace SeltaVel.Effects.Creators.FancyFlashes
 			this.MainSystem.transform.localScale = Vector3.one * UnityEngine.Random.Range(0.75f, 1.25f);
 			// Each shot gets a random scale from 0.75 to 1.25 and a whole-degree roll from -180 to
 			// 179, since the int overload excludes the maximum.
-			this.MainSystem.transform.localRotation = Quaternion.Euler(0f, 0f, (float)UnityEngine.Random.Range(-180, 180));
+			this.MainSystem.transform.localRotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(-180, 180));
 			this.MainSystem.Play(true);
 			if (this.BotherWithHeatDistort)
 			{

@@ -72,12 +72,11 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 				_mr.enabled = true;
 				_mr.sharedMaterial = renderable.GetMaterial();
 				int vertexCount = _mf.mesh.vertexCount;
-				Color white = Color.white;
 				// Vertex colours are reset to white so tints from earlier use don't carry over.
 				colorsArray.Resize(vertexCount);
 				for (int i = 0; i < vertexCount; i++)
 				{
-					colorsArray[i] = white;
+					colorsArray[i] = Color.white;
 				}
 				_mf.mesh.SetColors(colorsArray);
 			}

@@ -15,8 +15,7 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 			// A rigidbody without gravity on the pool root.
 			Rigidbody rigidbody = base.gameObject.AddComponent<Rigidbody>();
 			rigidbody.useGravity = false;
-			GameObject item = R_Pools.Damage.Get();
-			Spawn(1000, item, false);
+			Spawn(1000, R_Pools.Damage.Get(), false);
 		}
 
 		public override void Reset()

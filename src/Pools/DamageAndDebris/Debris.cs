@@ -205,7 +205,7 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 				float submersion = waterHeightAtFramePoint - position.y + 0.5f;
 				if (submersion >= 0f)
 				{
-					Volume blockVolume = damage.Volume * (double)Mathf.Min(submersion, 1f);
+					Volume blockVolume = damage.Volume * Mathf.Min(submersion, 1f);
 					submergedVolume += blockVolume;
 					// Position weighted by submerged volume, so the lift acts at the buoyancy
 					// centre.
@@ -217,7 +217,7 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 			{
 				MyRigidbody.AddForceAtPosition(Vector3.up * (float)force.UnitySimulationForce, weightedPosition / (float)submergedVolume.M3);
 			}
-			Volume totalVolume = new Volume(_damageList.Sum((IDamage t) => t.Volume.M3));
+			Volume totalVolume = new Volume(_damageList.Sum(t => t.Volume.M3));
 			// The submerged fraction is smoothed over frames and used by SetDrag.
 			_fracUnderwater = Mathf.Lerp(_fracUnderwater, (float)(submergedVolume / totalVolume), 0.2f);
 		}
@@ -227,7 +227,7 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 			_com = Vector3.zero;
 			// The tiny starting mass keeps the total positive and avoids a divide by zero with no
 			// blocks.
-			_totalMass = new Mass(0.0010000000474974513);
+			_totalMass = new Mass(0.001f);
 			foreach (IDamage damage in _damageList)
 			{
 				if (damage.Debris == this)
@@ -259,7 +259,7 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 			float speed = MyRigidbody.velocity.magnitude;
 			// Base drag mixes a wet part (0.1 per block) and a dry part (0.02 per block), each
 			// clamped to 1..20 blocks. Example: 10 blocks half under gives 0.5+0.1=0.6.
-			float baseDrag = Mathf.Clamp((float)_childrenCount * _fracUnderwater, 1f, 20f) * 0.1f + Mathf.Clamp((float)_childrenCount * (1f - _fracUnderwater), 1f, 20f) * 0.02f;
+			float baseDrag = Mathf.Clamp(_childrenCount * _fracUnderwater, 1f, 20f) * 0.1f + Mathf.Clamp(_childrenCount * (1f - _fracUnderwater), 1f, 20f) * 0.02f;
 			// Quadratic speed drag takes over above the base. The result is eased 10% per step to
 			// avoid jumps.
 			float drag = Mathf.Max(baseDrag, (float)_totalMass.Kg * PhysicsConstants.DebrisDragPerKilo * Mathf.Pow(speed, 2f));

@@ -8,8 +8,7 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 		public override void Awake()
 		{
 			base.Awake();
-			GameObject item = R_Pools.Debris.Get();
-			Spawn(200, item, false);
+			Spawn(200, R_Pools.Debris.Get(), false);
 		}
 
 		public void FixedUpdate()

@@ -11,8 +11,7 @@ namespace SeltaVel.Effects.Pools.DamageAndDebris
 		public override void Awake()
 		{
 			base.Awake();
-			GameObject item = R_Pools.SingleBlockDamage.Get();
-			Spawn(200, item, false);
+			Spawn(200, R_Pools.SingleBlockDamage.Get(), false);
 		}
 
 		/// <summary>

@@ -16,8 +16,7 @@ namespace SeltaVel.Effects.Pools.Distortions
 		public override void Awake()
 		{
 			base.Awake();
-			GameObject item = R_Pools.Distortion.Get();
-			Spawn(10, item, false);
+			Spawn(10, R_Pools.Distortion.Get(), false);
 		}
 
 		public override void Reset()

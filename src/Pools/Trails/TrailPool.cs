@@ -15,8 +15,7 @@ namespace SeltaVel.Effects.Pools.Trails
         public override void Awake()
         {
             base.Awake();
-            GameObject gol = R_Pools.Trail.Get();
-            Spawn(1000, gol);
+            Spawn(1000, R_Pools.Trail.Get());
 
             // Must be unregistered in OnDestroy so the event does not keep calling into a
             // destroyed pool.

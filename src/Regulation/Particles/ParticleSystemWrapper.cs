@@ -251,7 +251,7 @@ namespace SeltaVel.Effects.Regulation.Particles
             // Burst emission is dropped entirely while load is off, unless always on.
             if (!_loadingDesired && !AlwaysOn)
                 return;
-            _system.Emit((int)Mathf.Ceil(count));
+            _system.Emit(count);
         }
 
         public void Emit(int count, float speedMultiplier)

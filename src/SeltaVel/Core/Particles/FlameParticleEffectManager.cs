@@ -1,4 +1,5 @@
 using System.Threading;
+using SeltaVel.Core.Logger;
 using UnityEngine;
 
 namespace SeltaVel.Core.Particles
@@ -65,7 +66,7 @@ namespace SeltaVel.Core.Particles
             // Out-of-range values are only logged here, not clamped.
             if (float.IsNaN(fraction) || float.IsInfinity(fraction) || fraction > 1f || fraction < 0f)
             {
-                SeltaVel.Core.Logger.AdvLogger.LogError(string.Format("Fraction is out of bounds at {0}", fraction), SeltaVel.Core.Logger.LogOptions.AdminOnly);
+                AdvLogger.LogError(string.Format("Fraction is out of bounds at {0}", fraction), LogOptions.AdminOnly);
             }
 
             if (!IsActive)

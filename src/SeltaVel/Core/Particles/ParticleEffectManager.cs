@@ -170,7 +170,7 @@ namespace SeltaVel.Core.Particles
 				// Example: ParticleFactor 1, limit 20, 50 emitters counted gives a ratio of 1 * 20
 				// / 50 = 0.4. The division cannot be by zero because the count must exceed the
 				// limit first.
-				_throttlingRatio *= ((float)_options.ParticleEmittersNumber / (float)_nbParticlesManagerThisFrame);
+				_throttlingRatio *= ((float)_options.ParticleEmittersNumber / _nbParticlesManagerThisFrame);
 			}
 			// Published before the reset so the performance module sees the finished frame's
 			// count, not zero.

@@ -91,10 +91,10 @@ namespace SeltaVel.Effects.SoundSystem
         {
             get
             {
-                var realTime = TimeSincePlayingBegan;
-                if (realTime > 0)
+                var timePlaying = TimeSincePlayingBegan;
+                if (timePlaying > 0)
                 {
-                    return (realTime/Mathf.Max(Request.ClipDefinition.ClipDuration, 0.01f)).Clamp01();
+                    return (timePlaying/Mathf.Max(Request.ClipDefinition.ClipDuration, 0.01f)).Clamp01();
                 }
                 return 0f;
             }

@@ -18,6 +18,6 @@ namespace SeltaVel.Effects.Regulation.Particles
 			set;
 		}
 
-		void Emit(int i);
+		void Emit(int count);
 	}
 }

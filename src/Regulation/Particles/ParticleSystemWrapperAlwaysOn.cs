@@ -65,9 +65,9 @@ namespace SeltaVel.Effects.Regulation.Particles
         /// <summary>
         /// Emits immediately with no throttling.
         /// </summary>
-        public void Emit(int i)
+        public void Emit(int count)
         {
-            _system.Emit(i);
+            _system.Emit(count);
         }
 
         public float EmissionRate
